@@ -1,0 +1,101 @@
+using UnityEngine;
+
+public class SwitchChunkCollider : ChunkCollider
+{
+    public bool isClosed;   //true 关闭的   false 打开的
+    private bool totalClosed;
+
+    Animator animator;
+    SpriteRenderer sp1;
+    /// <summary>
+    /// squareType must be set before base.Awake, so the base class skips the Normal color setup.
+    /// </summary>
+    public override void Awake()
+    {
+        squareType = ColliderSquareType.Switch;
+        base.Awake();
+        sp1 = mSprite.transform.Find("lSprite").GetComponent<SpriteRenderer>();
+        animator = mSprite.GetComponent<Animator>();
+        // The starting open or closed state is saved so ResetChunk can restore it.
+        this.totalClosed = isClosed;
+        CloseAction();
+    }
+    /// <summary>
+    /// 当被攻击的时候，开关的状态取反
+    /// </summary>
+    public void SetClose()
+    {
+        if (isClosed)
+        {
+            isClosed = false;
+        }
+        else
+        {
+            isClosed = true;
+        }
+    }
+    public void CloseAction()
+    {
+        if (isClosed)
+        {
+            animator.Play("closed_Forward");
+        }
+        else
+        {
+            animator.Play("closed_Back");
+        }
+    }
+
+    /// <summary>
+    /// 对其进行初始化
+    /// </summary>
+    /// <param name="score"></param>
+    public override void initChunk(int score)
+    {
+        base.initChunk(score);
+        this.squareType = ColliderSquareType.Switch;
+    }
+    /// <summary>
+    /// 重置当前的分数
+    /// </summary>
+    public override void ResetChunk()
+    {
+        base.ResetChunk();
+        this.isClosed = totalClosed;
+        this.CloseAction();
+        this.sp1.enabled = true;
+    }
+
+    public override void OnRaycast(int atk)
+    {
+        //玉玺不可以被邻近的爆炸碎片所摧毁
+        if (atk == 9999)
+        {
+            base.OnRaycast(atk);
+            sp1.enabled = false;
+        }
+        //若当前处于开启状态则不继续执行
+        if (isClosed)
+        {
+            return;
+        }
+        base.OnRaycast(atk);
+        if (Score <= 0)
+        {
+            sp1.enabled = false;
+        }
+    }
+
+
+    public override void HideThisCollider()
+    {
+        base.HideThisCollider();
+        sp1.enabled = false;
+    }
+
+    public override void ShowThisCollider()
+    {
+        base.ShowThisCollider();
+        sp1.enabled = true;
+    }
+}
