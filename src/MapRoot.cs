@@ -292,7 +292,7 @@ public class MapRoot : MonoBehaviour
                     collider.ColorInit();
                 }
                 //初始化启闭方块
-                if (!collider.isDestory && collider.SquareType == ColliderSquareType.SwitchSquare)
+                if (!collider.isDestory && collider.SquareType == ColliderSquareType.Switch)
                 {
                     var chunk = collider as SwitchChunkCollider;
                     chunk.SetClose();
