@@ -1,15 +1,19 @@
-// Typed commands, one a line (blank lines and lines starting with # are skipped):
-//   click <path>           invoke a Button's onClick when it is active, enabled and interactable, then run one frame.
+// Typed commands, one a line (blank lines and lines starting with # are skipped); each prints what it did:
+//   click <path>           invoke a Button's onClick when it is active, enabled and interactable and its view is the top one
+//                          (the last visible child of the canvas; views below it take no taps), then run one frame.
 //                          The path starts at the canvas, e.g. "click UIMain/BottonPlane/BG/Shop"; "name#n" picks the n-th
 //                          (1-based) of equally named children: "click UIMain/CenterContent/Scroll View/Viewport/Content/LevelItems(Clone)#2/BG".
-//   toggle <path> on|off   set a Toggle's isOn, then run one frame (e.g. "toggle UIShopPanel/Toggles/Hoodle on").
-//   press x y              pointer down at world (x, y), then one frame.   The field is x -0.3..5.3, y 0..8; aim above y 1.1.
+//   toggle <path> on|off   set a Toggle's isOn (same checks), then run one frame, e.g. "toggle UIShopPanel/Toggles/Hoodle on".
+//   press x y              pointer down at world (x, y), then one frame. The field is x -0.3..5.3, y 0..8; aim above y 1.1.
 //   move x y               pointer moves to world (x, y), then one frame.
 //   release                pointer up where it is, then one frame.
 //   frames N | seconds S   run the player loop N frames / S seconds at 1/60 s a frame.
-//   show                   the visible views (texts, clickable buttons), the board (rows 12..0, columns 0..10) and the game state.
+//   show                   the top view (texts as path=text, level tiles, clickable buttons), the covered views by name,
+//                          the board (rows 12..0, columns 0..10) and the game state.
 //   gui                    the labels OnGUI draws.
 //   help                   this list.      quit    save (OnApplicationQuit) and end.
+// A command that changes the visible views also prints "views: ...". Bad input prints "error: ...", an exception of the game
+// "game Exception: ...".
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -26,12 +30,12 @@ namespace BrickHost
 
         const string Help =
             "commands:\n" +
-            "  click <path>           press a button; path from the canvas, name#n = n-th child of that name (1-based)\n" +
+            "  click <path>           press a button of the top view; path from the canvas, name#n = n-th child of that name (1-based)\n" +
             "                         e.g. click UIMain/CenterContent/Scroll View/Viewport/Content/LevelItems(Clone)#1/BG\n" +
             "  toggle <path> on|off   set a toggle, e.g. toggle UIShopPanel/Toggles/Hoodle on\n" +
             "  press x y | move x y | release   pointer at world coordinates (field x -0.3..5.3, y 0..8; aim above y 1.1)\n" +
             "  frames N | seconds S   run the game at 60 frames a second\n" +
-            "  show                   visible views, board, state\n" +
+            "  show                   top view (texts, buttons), board, state\n" +
             "  gui                    what OnGUI draws\n" +
             "  help | quit\n";
 
@@ -42,7 +46,7 @@ namespace BrickHost
         }
 
         Transform canvas;
-        Vector3 pointer;
+        Vector2 pointer;   // world position
         bool held;
 
         /// <summary>A fresh game: clears the stand-in, builds the scene and runs the first frames (the main view is up).</summary>
@@ -71,7 +75,7 @@ namespace BrickHost
             }
             catch (Exception e)
             {
-                output.AppendLine("exception: " + e.GetType().Name + ": " + e.Message);
+                output.AppendLine("game Exception: " + e.GetType().FullName + ": " + e.Message);
             }
             // Exceptions the game raised meanwhile (the stand-in logs them and goes on, as Unity does).
             for (int i = logged; i < Debug.Logged.Count; i++)
@@ -113,8 +117,7 @@ namespace BrickHost
                     Pointer(Number(args, 0), Number(args, 1), held, output);
                     break;
                 case "release":
-                    Vector3 world = Camera.main.ScreenToWorldPoint(pointer);
-                    Pointer(world.x, world.y, false, output);
+                    Pointer(pointer.x, pointer.y, false, output);
                     break;
                 case "frames":
                     int frames = (int)Number(args, 0);
@@ -221,9 +224,9 @@ namespace BrickHost
 
         void Pointer(float x, float y, bool down, StringBuilder output)
         {
-            pointer = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
+            pointer = new Vector2(x, y);
             held = down;
-            Input.SetMouse(pointer, held);
+            Input.SetMouse(Camera.main.WorldToScreenPoint(new Vector3(x, y, 0)), held);
             Frames(1);
             output.AppendLine(string.Format(CultureInfo.InvariantCulture, "pointer {0} at ({1:0.##}, {2:0.##})", held ? "down" : "up", x, y));
             LineRenderer line = GameController._instance.mapRoot.shootGun.lineRenderer;

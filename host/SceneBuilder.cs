@@ -40,8 +40,9 @@ namespace BrickHost
 
             GameObject mapGo = Root("MapRoot");
             Transform m = mapGo.transform;
+            // MapRoot sits at the gun: the recall flies balls to points relative to its x, in the ball list's local space.
+            m.position = new Vector3(2.5f, 0.75f, 0);
             MapRoot map = mapGo.AddComponent<MapRoot>();
-            // MapRoot stays at the origin: the recall flies balls to world points computed relative to its x.
             GameObject gunGo = Child(m, "ShootGun");
             gunGo.transform.position = new Vector3(2.5f, 0.75f, 0);
             Child(gunGo.transform, "Balllist");
@@ -50,10 +51,11 @@ namespace BrickHost
             gun.lineRenderer = gunGo.AddComponent<LineRenderer>();
             gun.spriteBallSkin = Many(9, i => Art("Ball" + i));
             Off(Child(m, "Dangerous", typeof(Animator)));
-            Wall(m, "WallButtom", new Vector2(2.5f, -0.25f), new Vector2(7, 0.5f));
-            Wall(m, "WallLeft", new Vector2(-0.55f, 4), new Vector2(0.5f, 9));
-            Wall(m, "WallRight", new Vector2(5.55f, 4), new Vector2(0.5f, 9));
-            Wall(m, "WallTop", new Vector2(2.5f, 8.25f), new Vector2(7, 0.5f));
+            // The walls stand just outside the balls' clamp (x -0.3..5.3, y 0..8), so no ray starts inside one.
+            Wall(m, "WallButtom", new Vector2(2.5f, -0.35f), new Vector2(7, 0.5f));
+            Wall(m, "WallLeft", new Vector2(-0.65f, 4), new Vector2(0.5f, 9));
+            Wall(m, "WallRight", new Vector2(5.65f, 4), new Vector2(0.5f, 9));
+            Wall(m, "WallTop", new Vector2(2.5f, 8.35f), new Vector2(7, 0.5f));
             GameObject builder = Child(m, "LevelBuilder");
             GameObject tiles = Child(builder.transform, "TileLevelParent");
             tiles.transform.position = new Vector3(0, 0.9f, 0);

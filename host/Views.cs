@@ -13,7 +13,7 @@ namespace BrickHost
     {
         public static void Build(Transform canvas, PanelManager pm)
         {
-            pm.uiMain = Main(canvas);
+            pm.uiMain = MainView(canvas);
             pm.uiBattle = Battle<UIBattle>(canvas);
             pm.uIH_Battle = Battle<UIH_Battle>(canvas);
             pm.uILoopBattle = Battle<UILoopBattle>(canvas);
@@ -57,7 +57,7 @@ namespace BrickHost
             return Path(root, path, typeof(Image)).GetComponent<Image>();
         }
 
-        static UIMain Main(Transform canvas)
+        static UIMain MainView(Transform canvas)
         {
             UIMain view = View<UIMain>(canvas, "TopPlane/BG/Setting", "TopPlane/BG/LoginGifts", "SettingPlane/Close", "SettingPlane/Music",
                 "SignInPlane/CloseButton", "SignInPlane/BG/SignInButton", "SignInPlane/BG/VedioButton",

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// 小球回收时的曲线飞行：沿二次贝塞尔曲线（控制点在起点与终点中点的上方）在 seconds 秒内飞到终点。
+/// 小球回收时的曲线飞行：在父物体的局部坐标里沿二次贝塞尔曲线（控制点在起点与终点中点的上方）在 seconds 秒内飞到终点。
 /// </summary>
 public class BezierBase : MonoBehaviour
 {
@@ -39,7 +39,7 @@ public class BezierBase : MonoBehaviour
         {
             // 精确落在终点
             isFlying = false;
-            transform.position = endPos;
+            transform.localPosition = endPos;
             if (onEnd != null)
             {
                 onEnd();
@@ -48,6 +48,6 @@ public class BezierBase : MonoBehaviour
         }
         float t = timer / duration;
         float u = 1 - t;
-        transform.position = startPos * (u * u) + controlPos * (2 * u * t) + endPos * (t * t);
+        transform.localPosition = startPos * (u * u) + controlPos * (2 * u * t) + endPos * (t * t);
     }
 }
