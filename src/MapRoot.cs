@@ -168,7 +168,7 @@ public class MapRoot : MonoBehaviour
             {
 
                 ChunkCollider baseCollider = _baseColliders[r] as ChunkCollider;
-                if (baseCollider.isSquare)
+                if (baseCollider.isSquare && !baseCollider.isDiamond)
                 {
                     _baseColliders[r].mSprite.sprite = diamondSprite;
                     _baseColliders[r].mSprite.color = new Color(1, 1, 1, 1f);
@@ -538,10 +538,10 @@ public class MapRoot : MonoBehaviour
             // before the count is shown and collisions return.
             GameController._instance.mLogicScheduler.Schedule(delegate
             {
-                // If the battle ended during the recall, the UI update is skipped and
-                // isCollectBall stays true.
+                // If the battle ended during the recall, the UI update is skipped.
                 if (!mGameData.OnBattle)
                 {
+                    shootGun.isCollectBall = false;
                     return;
                 }
                 if (mGameData.dropPoint != mGameData.Origin)

@@ -340,7 +340,7 @@ public class UIMain : BaseView {
         // CurrentSignInTimes is the number of days already claimed, so case N pays the reward for
         // day N+1. ItemSprite must hold at least five entries, because indices 3 and 4 are used
         // here.
-        switch (mGameData.CurrentSignInTimes)
+        switch (mGameData.CurrentSignInTimes % 7)
         {
             case 0: mGameData.CurrentGems += 50;
                 OnInOneSingTips(1, ItemSprite[0], 50);
@@ -363,8 +363,7 @@ public class UIMain : BaseView {
             case 6: mGameData.CurrentGems += 400;
                 DataManager.AddPropNum(0, 1);
                 DataManager.AddPropNum(2, 1);
-                // The tip shows 350 gems while 400 are added.
-                OnInThreeSingTips(3, ItemSprite[0], ItemSprite[1], ItemSprite[2], 350, 1, 1);
+                OnInThreeSingTips(3, ItemSprite[0], ItemSprite[1], ItemSprite[2], 400, 1, 1);
                 break;
         }
         UpdateTotalStar();
@@ -533,7 +532,7 @@ public class UIMain : BaseView {
     {
         // index multiplies every amount in the reward table. For example, day 4 with index 2 gives
         // 500 gems.
-        switch (temp)
+        switch (temp % 7)
         {
             case 0: mGameData.CurrentGems += 50 * index;
                 OnInOneSingTips(1, ItemSprite[0], 50 * index);
@@ -556,7 +555,7 @@ public class UIMain : BaseView {
             case 6: mGameData.CurrentGems += 400 * index;
                 DataManager.AddPropNum(0, index);
                 DataManager.AddPropNum(2, index);
-                OnInThreeSingTips(3, ItemSprite[0], ItemSprite[1], ItemSprite[2], 350 * index, index, index);
+                OnInThreeSingTips(3, ItemSprite[0], ItemSprite[1], ItemSprite[2], 400 * index, index, index);
                 break;
         }
         UpdateTotalStar();

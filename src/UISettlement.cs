@@ -347,6 +347,7 @@ public class UISettlement : BaseView
 		{
 			BaseCollider target = GameController._instance.mapRoot.BaseColliders[i];
 			target.isDestory = false;
+			target.gameObject.SetActive(true);
 			if (target.colliderType == ColliderType.Chunk)
 			{
 				ChunkCollider chunCol = target as ChunkCollider;

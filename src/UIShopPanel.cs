@@ -121,6 +121,7 @@ public class UIShopPanel : BaseView
         {
             mGameData.CurrentGems += 20;
             OnInOneSingTips(ItemSprites[0].sprite, 20);
+            PanelManager.instance.uiMain.UpdateTotalStar();
         }, null, () =>
         {
         }, null);
@@ -393,7 +394,7 @@ public class UIShopPanel : BaseView
                     mGameData.DBPropNums["0"] += 50;
                     mGameData.DBPropNums["2"] += 50;
                     mGameData.DBPropNums["3"] += 50;
-                    mGameData.DBPropNums["3"] += 50;
+                    mGameData.DBPropNums["4"] += 50;
 
                     Sprite[] allIventorySprites = new Sprite[] { ItemSprites[12].sprite, ItemSprites[13].sprite, ItemSprites[14].sprite, ItemSprites[15].sprite };
 

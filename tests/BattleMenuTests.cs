@@ -1,0 +1,281 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BrickHost;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using Xunit;
+
+namespace BrickGame.Tests
+{
+    // Issue 6 jobs 4 (power-ups), 6 (pause), 7 (reborn), 8 (success panel) and the rules under them.
+    public class BattleMenuTests
+    {
+        const string Prop = "click UIBattle/BottomPlane/BG/BottomProp/Prop/";
+        const string Stop = "click UIBattle/TopPlane/BG/Stop";
+        const string S = "click UISettlement/";
+        const string Sure = S + "dialog/BG/Sure";
+        const string Battle = "UIMain, UIBattle";
+        const string Lost = "FailPlane/CurrentScore=lose";
+        const string RebornLayout = "0 3 5 9\n0 5 2 9\n0 7 1 9";   // after one round: y 4, 1, 0
+        static readonly string[] Names = { "Earthquake", "AddBall", "Destroy", "Flash", "Fixation" };
+        static readonly int[] Prices = { 200, 100, 150, 100, 150 };
+
+        // Level n from its tile; a layout of our own replaces its bricks.
+        static Game Level(int n, string layout = null, Game game = null)
+        {
+            game = game ?? TestGame.Fresh();
+            game.Run("click UIMain/SignInPlane/CloseButton", "click UIMain/CenterContent/Scroll View/Viewport/Content/LevelItems(Clone)#" + n + "/BG");
+            if (layout != null)
+            {
+                Load(layout);
+            }
+            game.Run("seconds 1.2");
+            return game;
+        }
+
+        static void Load(string layout)
+        {
+            GameController._instance.mapRoot.levelBuilder.LoadLevelUsingStr(layout);
+            GameController._instance.mapRoot.OnBattle();
+        }
+
+        // A round that ends at once: a shot along the floor, recalled right away.
+        static void Round(Game game)
+        {
+            game.Run("press 2.5 4", "move 5 1.2", "release", "click UIBattle/BottomPlane/BG/DropDown/Image", "seconds 1.5");
+        }
+
+        // Clears the board: four 1-bricks in a column shot straight up (10+20+30+40 = 100 points).
+        static void Win(Game game)
+        {
+            Load("0 5 11 1\n0 5 10 1\n0 5 9 1\n0 5 8 1");
+            game.Run("press 2.5 4", "release", "seconds 8");
+        }
+
+        // A first start with n of each item and some gems; Random seeded.
+        static Game Given(int items, int gems)
+        {
+            Game game = TestGame.Fresh();
+            UnityEngine.Random.InitState(4);
+            for (int i = 0; i < 5; i++)
+            {
+                DataManager.AddPropNum(i, items);
+            }
+            mGameData.CurrentGems = gems;
+            return game;
+        }
+
+        static string Views()
+        {
+            Transform canvas = PanelManager.instance.uiMain.transform.parent;
+            return string.Join(", ", Enumerable.Range(0, canvas.childCount).Select(canvas.GetChild).Where(v => v.gameObject.activeSelf).Select(v => v.name));
+        }
+
+        // The board rows 12..0 of `show`, one space apart, without diamond marks (a restart draws them anew).
+        static string[] Board(Game game)
+        {
+            List<string> lines = game.Run("show").Split('\n').ToList();
+            int at = lines.FindIndex(l => l.StartsWith("board ("));
+            return at < 0 ? new string[0] : lines.Skip(at + 2).Take(13)
+                .Select(l => string.Join(" ", l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(c => c.TrimEnd('d')))).ToArray();
+        }
+
+        static string Cell(string[] board, int x, int y)
+        {
+            return board.Length == 0 ? "." : board[12 - y].Split(' ')[x + 1];
+        }
+
+        static IEnumerable<int[]> Cells()
+        {
+            return Enumerable.Range(0, 13).SelectMany(y => Enumerable.Range(0, 11).Select(x => new[] { x, y }));
+        }
+
+        [Fact]
+        public void PowerUpsUseOwnedItemsAndDoTheirWork()
+        {
+            Game game = Level(1, "0 2 14 40\n0 2 10 200\n0 4 10 200\n0 2 9 200\n0 4 9 200", Given(2, 1000));
+            // a round, recalled once the first balls are down: a landing point, and the bricks a row lower
+            game.Run("press 2.5 4", "move 4 6", "release", "seconds 3", "click UIBattle/BottomPlane/BG/DropDown/Image", "seconds 1.5");
+            Assert.NotEqual(mGameData.Origin, mGameData.dropPoint);
+            string[] before = Board(game);
+            Vector3 cameraAt = Camera.main.transform.position;
+
+            game.Run(Prop + "Earthquake");
+            Assert.NotEqual(cameraAt, Camera.main.transform.position);
+            string[] board = Board(game);
+            Assert.All(new[] { 2, 4 }, x => Assert.Equal(new[] { 30, 30 }, new[] { 9, 8 }.Select(y => int.Parse(Cell(before, x, y)) - int.Parse(Cell(board, x, y)))));
+            Assert.Equal(40, ((ChunkCollider)GameController._instance.mapRoot.BaseColliders[0]).Score);   // above the view
+            game.Run("seconds 1.2");
+            Assert.Equal(cameraAt, Camera.main.transform.position);
+
+            game.Run(Prop + "Destroy");
+            board = Board(game);
+            Assert.Equal(new[] { ".", "." }, new[] { Cell(board, 2, 8), Cell(board, 4, 8) });
+            Assert.NotEqual(".", Cell(board, 2, 9));
+
+            Assert.Contains("BallCountText=70", game.Run(Prop + "AddBall", "show"));
+            Assert.Equal(70, GameController._instance.mapRoot.shootGun.Balllist.Count);
+
+            game.Run(Prop + "Flash");
+            string[] lit = Board(game);
+            Assert.Equal(3, Cells().Count(c => "-|".Contains(Cell(lit, c[0], c[1]))));
+            Assert.All(Cells(), c => Assert.True(Cell(lit, c[0], c[1]) == Cell(board, c[0], c[1]) || Cell(board, c[0], c[1]) == "."));   // free cells only
+
+            game.Run(Prop + "Fixation");
+            board = Board(game);
+            int from = mGameData.dropPoint.x < 2.5f ? 6 : 0;   // the side away from where the balls gather
+            Assert.All(Enumerable.Range(0, 11), x => Assert.Equal(x >= from && x < from + 5 ? "F" : ".", Cell(board, x, 0)));
+
+            string show = game.Run("show").Replace("\r", "");
+            Assert.Equal(1000, mGameData.CurrentGems);
+            Assert.All(Names, name => Assert.Contains("Prop/" + name + "/Count=1\n", show));
+        }
+
+        [Fact]
+        public void PowerUpsTakeItemThenGemsThenOpenTheShop()
+        {
+            Game game = Level(1, "0 2 11 500\n0 4 11 500\n0 2 10 500\n0 4 10 500\n0 2 9 500\n0 4 9 500", Given(1, 700));
+            int gems = 700;
+            for (int i = 0; i < 5; i++)
+            {
+                string show = game.Run(Prop + Names[i], "show").Replace("\r", "");
+                Assert.Equal(0, mGameData.DBPropNums[i.ToString()]);
+                Assert.Equal(gems, mGameData.CurrentGems);
+                Assert.Contains("Prop/" + Names[i] + "/Count=" + Prices[i] + "\n", show);   // the last one used: the price is shown
+
+                game.Run(Prop + Names[i]);
+                gems -= Prices[i];
+                Assert.Equal(gems, mGameData.CurrentGems);
+            }
+            Assert.Equal(80, GameController._instance.mapRoot.shootGun.Balllist.Count);
+            string[] board = Board(game);
+            foreach (string name in Names)
+            {
+                game.Run(Prop + name);
+                Assert.Equal(Battle + ", UIShopPanel", Views());
+                game.Run("click UIShopPanel/CloseButton");
+                Assert.Equal(Battle, Views());
+            }
+            Assert.Equal(80, GameController._instance.mapRoot.shootGun.Balllist.Count);
+            Assert.Equal(board, Board(game));   // nothing was used
+        }
+
+        [Fact]
+        public void PauseContinuesRestartsAndGoesHome()
+        {
+            Game game = Level(1);
+            string[] start = Board(game);
+            game.Run("press 2.5 4", "move 3 6", "release", "seconds 1.5", Stop);
+            Assert.Equal(Battle + ", UISetting", Views());
+            string[] paused = Board(game);
+            game.Run("seconds 10");
+            Assert.Equal(paused, Board(game));
+            game.Run("click UISetting/BtnContinue", "seconds 10");
+            Assert.Equal(Battle, Views());
+            Assert.NotEqual(paused, Board(game));
+
+            Assert.Contains("dialog/BG/Title=Restart the game?", game.Run(Stop, "click UISetting/BtnReStart", "show"));
+            Assert.Equal(Battle + ", UISettlement", Views());
+            game.Run(S + "dialog/BG/Cancel");
+            Assert.Equal(Battle + ", UISetting", Views());
+            game.Run("click UISetting/BtnReStart", Sure, "seconds 1.2");
+            Assert.Equal(Battle, Views());
+            Assert.Equal(start, Board(game));
+            Assert.Equal(0, mGameData.CurrentScore);
+
+            game.Run("press 2.5 4", "move 3 6", "release", "seconds 1");
+            Assert.Contains("dialog/BG/Title=Back to menu?", game.Run(Stop, "click UISetting/BtnGoHome", "show"));
+            game.Run(Sure);
+            Assert.Equal("UIMain", Views());
+            Assert.Empty(Board(game));
+        }
+
+        [Fact]
+        public void RebornContinueClearsTheBottomRowsAndPlayGoesOn()
+        {
+            Game game = Level(1, RebornLayout);
+            Round(game);
+            Assert.Contains("Reborn/BG/Title", game.Run("show"));
+            Assert.Equal(Battle + ", UISettlement", Views());
+
+            game.Run(S + "Reborn/BG/ContinueButton");
+            Assert.Equal(Battle, Views());
+            string[] board = Board(game);
+            Assert.Equal(new[] { 3, 4 }, Cells().Single(c => Cell(board, c[0], c[1]) != "."));
+            Round(game);
+            Assert.Equal(Battle, Views());
+            Assert.Equal("9", Cell(Board(game), 3, 3));
+        }
+
+        [Fact]
+        public void RebornWithoutAdOrChoiceFailsAndTheFailPanelAsksFirst()
+        {
+            Game game = Level(1, RebornLayout);
+            string[] start = Board(game);
+            Round(game);
+            Assert.Contains("Reborn/BG/Title", game.Run("seconds 3", "show"));
+            Assert.Contains(Lost, game.Run("seconds 2.2", "show"));   // five seconds without a choice
+            Assert.Contains("Title=Back to menu?", game.Run(S + "FailPlane/Home", "show"));
+            Assert.Contains(Lost, game.Run(S + "dialog/BG/Cancel", "show"));
+            Assert.Contains("Title=Restart the game?", game.Run(S + "FailPlane/ReStart", "show"));
+            game.Run(Sure, "seconds 1.2");
+            Assert.Equal(Battle, Views());
+            Assert.Equal(start, Board(game));
+
+            Round(game);
+            string[] reached = Board(game);
+            Advertisement.testReady = false;
+            game.Run(S + "Reborn/BG/ContinueButton");
+            Advertisement.testReady = true;
+            Advertisement.testResult = ShowResult.Skipped;
+            game.Run(S + "Reborn/BG/ContinueButton");
+            Assert.Equal(reached, Board(game));   // no revive
+            string show = game.Run(S + "Reborn/BG/RejectButton", "show");
+            Assert.Contains(Lost, show);
+            Assert.DoesNotContain("Reborn/BG/Title", show);
+            game.Run(S + "FailPlane/Home", Sure);
+            Assert.Equal("UIMain", Views());
+        }
+
+        [Fact]
+        public void RestartAfterReviveGivesBackEveryBrickAndCanPause()
+        {
+            Game game = Level(1, RebornLayout);
+            string[] start = Board(game);
+            Round(game);
+            game.Run(S + "Reborn/BG/ContinueButton", Stop, "click UISetting/BtnReStart", Sure, "seconds 1.2");
+            Assert.Equal(start, Board(game));   // the bricks the ad cleared too
+            game.Run(Stop);
+            Assert.Equal(Battle + ", UISetting", Views());
+        }
+
+        [Fact]
+        public void SuccessPanelNextPlaysOnAndCloseGoesHomeWithTotals()
+        {
+            Game game = Level(1);
+            Win(game);
+            Assert.Equal(Battle + ", UISettlement", Views());
+            Assert.Contains("SuccessPlane/LevelTitle=Level1", game.Run("show"));
+
+            game.Run(S + "SuccessPlane/NextLevel", "seconds 1.2");
+            Assert.Equal(Battle, Views());
+            Assert.Equal(2, mGameData.currentLevel);
+            string[] board = Board(game);
+            Assert.Equal(new[] { "3b", "3o" }, new[] { Cell(board, 5, 10), Cell(board, 2, 9) });   // level 2's bricks
+
+            Win(game);
+            Assert.Contains("SuccessPlane/LevelTitle=Level2", game.Run("show"));
+            string home = game.Run(S + "SuccessPlane/CloseButton", "show");
+            Assert.Equal("UIMain", Views());
+            Assert.Contains("TopPlane/BG/TotalStar/Text=2", home);
+            Assert.Contains("TopPlane/BG/Used/Text=40", home);
+            Assert.Contains("1 open *, 2 open *, 3 open", home);
+
+            Level(3, null, game);
+            Win(game);
+            game.Run(S + "SuccessPlane/NextLevel");   // the last level: home
+            Assert.Equal("UIMain", Views());
+        }
+    }
+}
