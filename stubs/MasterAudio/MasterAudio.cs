@@ -9,7 +9,6 @@ namespace DarkTonic.MasterAudio
         public static List<string> Played = new List<string>();
 
         public static void PlaySound(string sType) { Played.Add(sType); }
-        public static void StopAllOfSound(string sType) { }
         public static void MuteEverything() { IsMuted = true; }
         public static void UnmuteEverything() { IsMuted = false; }
 

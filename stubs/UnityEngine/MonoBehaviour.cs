@@ -18,10 +18,5 @@ namespace UnityEngine
             }
             return PlayerLoop.StartCoroutine(this, routine);
         }
-
-        public void StopAllCoroutines()
-        {
-            PlayerLoop.StopCoroutines(this);
-        }
     }
 }
