@@ -1,19 +1,4 @@
-// Typed commands, one a line (blank lines and lines starting with # are skipped); each prints what it did:
-//   click <path>           invoke a Button's onClick when it is active, enabled and interactable and its view is the top one
-//                          (the last visible child of the canvas; views below it take no taps), then run one frame.
-//                          The path starts at the canvas, e.g. "click UIMain/BottonPlane/BG/Shop"; "name#n" picks the n-th
-//                          (1-based) of equally named children: "click UIMain/CenterContent/Scroll View/Viewport/Content/LevelItems(Clone)#2/BG".
-//   toggle <path> on|off   set a Toggle's isOn (same checks), then run one frame, e.g. "toggle UIShopPanel/Toggles/Hoodle on".
-//   press x y              pointer down at world (x, y), then one frame. The field is x -0.3..5.3, y 0..8; aim above y 1.1.
-//   move x y               pointer moves to world (x, y), then one frame.
-//   release                pointer up where it is, then one frame.
-//   frames N | seconds S   run the player loop N frames / S seconds at 1/60 s a frame.
-//   show                   the top view (texts as path=text, level tiles, clickable buttons), the covered views by name,
-//                          the board (rows 12..0, columns 0..10) and the game state.
-//   gui                    the labels OnGUI draws.
-//   help                   this list.      quit    save (OnApplicationQuit) and end.
-// A command that changes the visible views also prints "views: ...". Bad input prints "error: ...", an exception of the game
-// "game Exception: ...".
+// Typed commands, one a line (blank lines and lines starting with # are skipped): see Help below.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -26,7 +26,6 @@ namespace BrickHost
             camera.tag = "MainCamera";
             camera.transform.position = new Vector3(2.5f, 4, -10);
             Camera cam = camera.AddComponent<Camera>();
-            cam.orthographic = true;
             // The field x -0.3..5.3, y 0..8 around the camera's (2.5, 4).
             cam.orthographicSize = Mathf.Max(4f, 2.8f * cam.pixelHeight / cam.pixelWidth);
             camera.AddComponent<ShakeCamera>();

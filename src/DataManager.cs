@@ -63,25 +63,25 @@ public static class DataManager
     /// </summary>
     static void LoadPlayerData()
     {
-        mGameData.CurrentGems = GetInt(GemsKey, 0);
+        mGameData.CurrentGems = PlayerPrefs.GetInt(GemsKey, 0);
         mGameData.DBPropNums = new Dictionary<string, int>();
         for (int i = 0; i < 5; i++)
         {
-            mGameData.DBPropNums[i.ToString()] = GetInt(PropKey + i, 0);
+            mGameData.DBPropNums[i.ToString()] = PlayerPrefs.GetInt(PropKey + i, 0);
         }
         mGameData.DBBallPerfabs = new Dictionary<string, bool>();
         for (int i = 0; i < 9; i++)
         {
-            mGameData.DBBallPerfabs[i.ToString()] = GetInt(SkinKey + i, i == 0 ? 1 : 0) == 1;
+            mGameData.DBBallPerfabs[i.ToString()] = PlayerPrefs.GetInt(SkinKey + i, i == 0 ? 1 : 0) == 1;
         }
-        mGameData.CurrentBallPerfabs = GetInt(CurrentSkinKey, 0);
-        mGameData.CurrentSignInTimes = GetInt(SignInTimesKey, 0);
+        mGameData.CurrentBallPerfabs = PlayerPrefs.GetInt(CurrentSkinKey, 0);
+        mGameData.CurrentSignInTimes = PlayerPrefs.GetInt(SignInTimesKey, 0);
         mGameData.SignInTimer = PlayerPrefs.HasKey(SignInTimerKey) ? PlayerPrefs.GetString(SignInTimerKey) : string.Empty;
-        mGameData.isAward = GetInt(IsAwardKey, 0) == 1;
-        mGameData.OpenGiftTimeDay = GetInt(GiftDayKey, 0);
-        mGameData.OpenGiftTimeHour = GetInt(GiftHourKey, 0);
-        mGameData.OpenGiftTimerMinute = GetInt(GiftMinuteKey, 0);
-        mGameData.OpenGiftTimerSecond = GetInt(GiftSecondKey, 0);
+        mGameData.isAward = PlayerPrefs.GetInt(IsAwardKey, 0) == 1;
+        mGameData.OpenGiftTimeDay = PlayerPrefs.GetInt(GiftDayKey, 0);
+        mGameData.OpenGiftTimeHour = PlayerPrefs.GetInt(GiftHourKey, 0);
+        mGameData.OpenGiftTimerMinute = PlayerPrefs.GetInt(GiftMinuteKey, 0);
+        mGameData.OpenGiftTimerSecond = PlayerPrefs.GetInt(GiftSecondKey, 0);
     }
 
     /// <summary>
@@ -100,7 +100,7 @@ public static class DataManager
         }
         PlayerPrefs.SetInt(CurrentSkinKey, mGameData.CurrentBallPerfabs);
         PlayerPrefs.SetInt(SignInTimesKey, mGameData.CurrentSignInTimes);
-        PlayerPrefs.SetString(SignInTimerKey, mGameData.SignInTimer ?? string.Empty);
+        PlayerPrefs.SetString(SignInTimerKey, mGameData.SignInTimer);
         PlayerPrefs.SetInt(IsAwardKey, mGameData.isAward ? 1 : 0);
         PlayerPrefs.SetInt(GiftDayKey, mGameData.OpenGiftTimeDay);
         PlayerPrefs.SetInt(GiftHourKey, mGameData.OpenGiftTimeHour);
@@ -119,7 +119,7 @@ public static class DataManager
         int lastStars = 0;
         for (int i = 0; i < _LevelItems.Count; i++)
         {
-            int stars = GetInt(LevelStarKey + (i + 1), 0);
+            int stars = PlayerPrefs.GetInt(LevelStarKey + (i + 1), 0);
             _LevelItems[i].OnInit(stars);
             _LevelItems[i].count = stars;
             if (i == 0 || lastStars > 0)
@@ -138,7 +138,7 @@ public static class DataManager
     public static void SaveSuccessStars()
     {
         string key = LevelStarKey + mGameData.currentLevel;
-        if (mGameData.successStars > GetInt(key, 0))
+        if (mGameData.successStars > PlayerPrefs.GetInt(key, 0))
         {
             PlayerPrefs.SetInt(key, mGameData.successStars);
             PlayerPrefs.Save();
@@ -216,11 +216,6 @@ public static class DataManager
             }
             giftDic[gift.id] = gift;
         }
-    }
-
-    static int GetInt(string key, int defaultValue)
-    {
-        return PlayerPrefs.HasKey(key) ? PlayerPrefs.GetInt(key) : defaultValue;
     }
 
     static int ToInt(object value)

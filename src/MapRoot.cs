@@ -168,7 +168,7 @@ public class MapRoot : MonoBehaviour
             {
 
                 ChunkCollider baseCollider = _baseColliders[r] as ChunkCollider;
-                if (baseCollider.isSquare && !baseCollider.isDiamond)
+                if (baseCollider.isSquare)
                 {
                     _baseColliders[r].mSprite.sprite = diamondSprite;
                     _baseColliders[r].mSprite.color = new Color(1, 1, 1, 1f);

@@ -53,10 +53,6 @@ public class PanelManager : MonoBehaviour
     /// </summary>
     public void CloseCurrentPanel()
     {
-        if (panelStack.Count == 0)
-        {
-            return;
-        }
         BaseView top = panelStack[panelStack.Count - 1];
         panelStack.RemoveAt(panelStack.Count - 1);
         top.gameObject.SetActive(false);

@@ -64,6 +64,7 @@ public class UISetting : BaseView
         SoundManager.Instance.PlaySoundAudio("Click");
         GameController._instance.OpenUISettlement();
         PanelManager.instance.uiSettlement.Judge(2);
+        PanelManager.instance.uiSettlement.isResult = false;
         this.gameObject.SetActive(false);
     }
 }

@@ -75,6 +75,7 @@ public class UISettlement : BaseView
 		// Time is resumed for both choices, since the game may have been paused while the dialog
 		// was up.
 		Time.timeScale = 1;
+		dialog.SetActive(false);
 		if (currentDown == 1)
 		{
 			mGameData.CurrentScore = 0;
@@ -153,6 +154,7 @@ public class UISettlement : BaseView
 			isSuccess = false;
 		}
 		HideFail();
+		HideSuccess();
 		mGameData.successStars = 0;
 		GameController._instance.mapRoot.GoLevelHome();
 	}
@@ -242,6 +244,7 @@ public class UISettlement : BaseView
 		GameController._instance.StartGame();
 		GameController._instance.mapRoot.GoLevelHome();      
 		HideFail();
+		HideSuccess();
 		mGameData.successStars = 0;
 	}
 

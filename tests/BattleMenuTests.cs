@@ -72,23 +72,16 @@ namespace BrickGame.Tests
             return string.Join(", ", Enumerable.Range(0, canvas.childCount).Select(canvas.GetChild).Where(v => v.gameObject.activeSelf).Select(v => v.name));
         }
 
-        // The board rows 12..0 of `show`, one space apart, without diamond marks (a restart draws them anew).
-        static string[] Board(Game game)
+        // The board of `show` without diamond marks (a restart draws them anew).
+        static Dictionary<(int, int), string> Board(Game game)
         {
-            List<string> lines = game.Run("show").Split('\n').ToList();
-            int at = lines.FindIndex(l => l.StartsWith("board ("));
-            return at < 0 ? new string[0] : lines.Skip(at + 2).Take(13)
-                .Select(l => string.Join(" ", l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(c => c.TrimEnd('d')))).ToArray();
+            return game.Board().ToDictionary(c => c.Key, c => c.Value.TrimEnd('d'));
         }
 
-        static string Cell(string[] board, int x, int y)
+        static string Cell(Dictionary<(int, int), string> board, int x, int y)
         {
-            return board.Length == 0 ? "." : board[12 - y].Split(' ')[x + 1];
-        }
-
-        static IEnumerable<int[]> Cells()
-        {
-            return Enumerable.Range(0, 13).SelectMany(y => Enumerable.Range(0, 11).Select(x => new[] { x, y }));
+            string cell;
+            return board.TryGetValue((x, y), out cell) ? cell : ".";
         }
 
         [Fact]
@@ -98,12 +91,12 @@ namespace BrickGame.Tests
             // a round, recalled once the first balls are down: a landing point, and the bricks a row lower
             game.Run("press 2.5 4", "move 4 6", "release", "seconds 3", "click UIBattle/BottomPlane/BG/DropDown/Image", "seconds 1.5");
             Assert.NotEqual(mGameData.Origin, mGameData.dropPoint);
-            string[] before = Board(game);
+            var before = Board(game);
             Vector3 cameraAt = Camera.main.transform.position;
 
             game.Run(Prop + "Earthquake");
             Assert.NotEqual(cameraAt, Camera.main.transform.position);
-            string[] board = Board(game);
+            var board = Board(game);
             Assert.All(new[] { 2, 4 }, x => Assert.Equal(new[] { 30, 30 }, new[] { 9, 8 }.Select(y => int.Parse(Cell(before, x, y)) - int.Parse(Cell(board, x, y)))));
             Assert.Equal(40, ((ChunkCollider)GameController._instance.mapRoot.BaseColliders[0]).Score);   // above the view
             game.Run("seconds 1.2");
@@ -118,9 +111,9 @@ namespace BrickGame.Tests
             Assert.Equal(70, GameController._instance.mapRoot.shootGun.Balllist.Count);
 
             game.Run(Prop + "Flash");
-            string[] lit = Board(game);
-            Assert.Equal(3, Cells().Count(c => "-|".Contains(Cell(lit, c[0], c[1]))));
-            Assert.All(Cells(), c => Assert.True(Cell(lit, c[0], c[1]) == Cell(board, c[0], c[1]) || Cell(board, c[0], c[1]) == "."));   // free cells only
+            var lit = Board(game);
+            Assert.Equal(3, lit.Values.Count(c => c == "-" || c == "|"));
+            Assert.All(board, c => Assert.Equal(c.Value, Cell(lit, c.Key.Item1, c.Key.Item2)));   // free cells only
 
             game.Run(Prop + "Fixation");
             board = Board(game);
@@ -149,7 +142,7 @@ namespace BrickGame.Tests
                 Assert.Equal(gems, mGameData.CurrentGems);
             }
             Assert.Equal(80, GameController._instance.mapRoot.shootGun.Balllist.Count);
-            string[] board = Board(game);
+            var board = Board(game);
             foreach (string name in Names)
             {
                 game.Run(Prop + name);
@@ -165,10 +158,10 @@ namespace BrickGame.Tests
         public void PauseContinuesRestartsAndGoesHome()
         {
             Game game = Level(1);
-            string[] start = Board(game);
+            var start = Board(game);
             game.Run("press 2.5 4", "move 3 6", "release", "seconds 1.5", Stop);
             Assert.Equal(Battle + ", UISetting", Views());
-            string[] paused = Board(game);
+            var paused = Board(game);
             game.Run("seconds 10");
             Assert.Equal(paused, Board(game));
             game.Run("click UISetting/BtnContinue", "seconds 10");
@@ -189,6 +182,14 @@ namespace BrickGame.Tests
             game.Run(Sure);
             Assert.Equal("UIMain", Views());
             Assert.Empty(Board(game));
+
+            // After a won level, Home then Cancel goes back to the pause menu.
+            Level(1, null, game);
+            Win(game);
+            game.Run(S + "SuccessPlane/CloseButton");
+            Level(1, null, game);
+            game.Run(Stop, "click UISetting/BtnGoHome", S + "dialog/BG/Cancel");
+            Assert.Equal(Battle + ", UISetting", Views());
         }
 
         [Fact]
@@ -201,8 +202,8 @@ namespace BrickGame.Tests
 
             game.Run(S + "Reborn/BG/ContinueButton");
             Assert.Equal(Battle, Views());
-            string[] board = Board(game);
-            Assert.Equal(new[] { 3, 4 }, Cells().Single(c => Cell(board, c[0], c[1]) != "."));
+            var board = Board(game);
+            Assert.Equal((3, 4), Assert.Single(board).Key);
             Round(game);
             Assert.Equal(Battle, Views());
             Assert.Equal("9", Cell(Board(game), 3, 3));
@@ -212,7 +213,7 @@ namespace BrickGame.Tests
         public void RebornWithoutAdOrChoiceFailsAndTheFailPanelAsksFirst()
         {
             Game game = Level(1, RebornLayout);
-            string[] start = Board(game);
+            var start = Board(game);
             Round(game);
             Assert.Contains("Reborn/BG/Title", game.Run("seconds 3", "show"));
             Assert.Contains(Lost, game.Run("seconds 2.2", "show"));   // five seconds without a choice
@@ -224,7 +225,8 @@ namespace BrickGame.Tests
             Assert.Equal(start, Board(game));
 
             Round(game);
-            string[] reached = Board(game);
+            Assert.DoesNotContain("dialog", game.Run("show"));   // the restart's dialog is gone
+            var reached = Board(game);
             Advertisement.testReady = false;
             game.Run(S + "Reborn/BG/ContinueButton");
             Advertisement.testReady = true;
@@ -242,7 +244,7 @@ namespace BrickGame.Tests
         public void RestartAfterReviveGivesBackEveryBrickAndCanPause()
         {
             Game game = Level(1, RebornLayout);
-            string[] start = Board(game);
+            var start = Board(game);
             Round(game);
             game.Run(S + "Reborn/BG/ContinueButton", Stop, "click UISetting/BtnReStart", Sure, "seconds 1.2");
             Assert.Equal(start, Board(game));   // the bricks the ad cleared too
@@ -251,7 +253,7 @@ namespace BrickGame.Tests
         }
 
         [Fact]
-        public void SuccessPanelNextPlaysOnAndCloseGoesHomeWithTotals()
+        public void SuccessPanelNextPlaysOnAndCloseGoesHome()
         {
             Game game = Level(1);
             Win(game);
@@ -261,21 +263,23 @@ namespace BrickGame.Tests
             game.Run(S + "SuccessPlane/NextLevel", "seconds 1.2");
             Assert.Equal(Battle, Views());
             Assert.Equal(2, mGameData.currentLevel);
-            string[] board = Board(game);
+            var board = Board(game);
             Assert.Equal(new[] { "3b", "3o" }, new[] { Cell(board, 5, 10), Cell(board, 2, 9) });   // level 2's bricks
 
             Win(game);
             Assert.Contains("SuccessPlane/LevelTitle=Level2", game.Run("show"));
-            string home = game.Run(S + "SuccessPlane/CloseButton", "show");
+            game.Run(S + "SuccessPlane/CloseButton");
             Assert.Equal("UIMain", Views());
-            Assert.Contains("TopPlane/BG/TotalStar/Text=2", home);
-            Assert.Contains("TopPlane/BG/Used/Text=40", home);
-            Assert.Contains("1 open *, 2 open *, 3 open", home);
 
             Level(3, null, game);
             Win(game);
             game.Run(S + "SuccessPlane/NextLevel");   // the last level: home
             Assert.Equal("UIMain", Views());
+            Level(1, RebornLayout, game);
+            Round(game);
+            string show = game.Run("show");
+            Assert.Contains("Reborn/BG/Title", show);
+            Assert.DoesNotContain("SuccessPlane", show);   // hidden on the way home
         }
     }
 }

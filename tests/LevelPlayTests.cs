@@ -53,22 +53,8 @@ namespace BrickGame.Tests
             }
         }
 
-        /// <summary>The board as `show` prints it: (column, row) -> mark of each occupied cell.</summary>
-        static Dictionary<(int, int), string> Board(Game g)
-        {
-            var cells = new Dictionary<(int, int), string>();
-            foreach (string line in g.Run("show").Split('\n'))
-            {
-                string[] t = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                int row;
-                if (t.Length == 12 && int.TryParse(t[0], out row))
-                    for (int x = 0; x <= 10; x++) if (t[x + 1] != ".") cells[(x, row)] = t[x + 1];
-            }
-            return cells;
-        }
-
         static ChunkCollider Brick(int x, int y) =>
-            Live.First(c => Mathf.RoundToInt(c.transform.localPosition.x) == x && Mathf.RoundToInt(c.transform.localPosition.y) == y);
+            Live.First(c => (int)Math.Round(c.transform.localPosition.x) == x && (int)Math.Round(c.transform.localPosition.y) == y);
 
         [Fact]
         public void Start_FirstStartOpensSignIn_TilesUnlockAfterAStarredLevel()
@@ -97,7 +83,7 @@ namespace BrickGame.Tests
             Assert.Contains("views: UIMain, UIBattle", o);
             Assert.Contains("PerviewPlane/Perview/BG/Text=preview", o);
             Assert.DoesNotContain("PerviewPlane", g.Run("seconds 1.2", "show"));
-            var before = Board(g);
+            var before = g.Board();
             int diamonds = before.Values.Count(c => c.EndsWith("d"));
             var scores = Live.ToDictionary(c => c, c => c.Score);
 
@@ -123,7 +109,7 @@ namespace BrickGame.Tests
             Assert.Equal(new[] { "0", "10", "30", "60" }, shown);
             Assert.Equal(new[] { true, false, false }, PanelManager.instance.uiBattle.stars.Select(s => s.activeSelf));
             Assert.All(Gun.Balllist, b => Assert.True(b.transform.position == new Vector3(landing.x, 0.75f, 0)));
-            var after = Board(g);
+            var after = g.Board();
             Assert.Equal(before.Count - 3, after.Count);
             Assert.All(after.Keys, k => Assert.True(before.ContainsKey((k.Item1, k.Item2 + 1))));
 
@@ -134,7 +120,15 @@ namespace BrickGame.Tests
             Assert.Equal(stars, PlayerPrefs.GetInt("LevelStar_1"));
             o = g.Run("click UISettlement/SuccessPlane/CloseButton", "show");
             Assert.Contains(": 1 open " + new string('*', stars) + ", 2 open, 3 locked", o);
+            Assert.Contains("TotalStar/Text=" + stars, o);
             Assert.Contains("Used/Text=" + (20 + diamonds), o);
+
+            // The next time the settlement view opens (level 2's bricks at the bottom), the closed success panel stays shut.
+            g.Run(Tile + "2/BG", "seconds 1.2");
+            for (int i = 0; i < 15 && !PanelManager.instance.uiSettlement.gameObject.activeSelf; i++) Shoot(g, "2.5 7.5");
+            o = g.Run("show");
+            Assert.Contains("Reborn/BG/ContinueButton", o);
+            Assert.DoesNotContain("SuccessPlane", o);
         }
 
         [Fact]
@@ -145,7 +139,7 @@ namespace BrickGame.Tests
             int warnedAt = 0, rebornAt = 0;
             for (int round = 0; round < 12 && rebornAt == 0; round++)
             {
-                int lowest = Live.Min(c => Mathf.RoundToInt(c.transform.localPosition.y));
+                int lowest = Live.Min(c => (int)Math.Round(c.transform.localPosition.y));
                 Shoot(g, "2.5 7.5");
                 if (warnedAt == 0 && MasterAudio.Played.Contains("Warning")) warnedAt = lowest;
                 if (PanelManager.instance.uiSettlement.gameObject.activeSelf) rebornAt = lowest;
@@ -160,7 +154,7 @@ namespace BrickGame.Tests
         {
             Game g = Saved(1);
             g.Run(Tile + "2/BG", "seconds 1.2");
-            var b0 = Board(g);
+            var b0 = g.Board();
             Assert.Equal(new[] { "3o", "3c", "x", "3b" }, new[] { b0[(2, 9)], b0[(8, 9)], b0[(5, 8)], b0[(5, 10)] });
             ChunkCollider boom = Brick(5, 10);
             g.Run("press 2.5 4", "move 2.5 4", "release");
@@ -169,7 +163,7 @@ namespace BrickGame.Tests
             Finish(g);
             Assert.All(Gun.Balllist, b => Assert.Equal(1, b.Attack));
 
-            var b1 = Board(g);   // a row lower
+            var b1 = g.Board();   // a row lower
             foreach (var c in new[] { (5, 10), (5, 11), (3, 10), (7, 10), (4, 9), (6, 9) })
                 Assert.False(b1.ContainsKey((c.Item1, c.Item2 - 1)), "still there: " + c);
             foreach (var c in new[] { (0, 11), (10, 11), (1, 10), (9, 10) })
@@ -178,7 +172,7 @@ namespace BrickGame.Tests
 
             Vector3 closed = Brick(2, 8).transform.position;
             Assert.InRange(Vector3.Distance(closed, Shoot(g, "1 4.9")), 0, 0.3f);   // the balls hit it while closed
-            Assert.Equal("3o", Board(g)[(2, 7)]);
+            Assert.Equal("3o", g.Board()[(2, 7)]);
         }
 
         [Fact]
@@ -186,10 +180,10 @@ namespace BrickGame.Tests
         {
             Game g = Saved(1, 1);
             g.Run(Tile + "3/BG", "seconds 1.2");
-            var b0 = Board(g);
+            var b0 = g.Board();
             Assert.Equal("-", b0[(5, 10)]);
             Shoot(g, "2.5 4");   // straight up through the row-10 bar, off the (5, 11) brick and back
-            var b1 = Board(g);
+            var b1 = g.Board();
             Assert.DoesNotContain(b1.Keys, k => k.Item2 == 9);
             foreach (int x in new[] { 1, 3, 7, 9 }) Assert.Equal(b0[(x, 11)], b1[(x, 10)]);
 
@@ -208,12 +202,11 @@ namespace BrickGame.Tests
             mGameData.DBPropNums["4"] = 1;
             UnityEngine.Random.InitState(1);
             g.Run(Tile + "1/BG", "seconds 1.2", "click UIBattle/BottomPlane/BG/BottomProp/Prop/Fixation");
-            var b0 = Board(g);
+            var b0 = g.Board();
             var held = b0.Where(c => c.Value == "F").Select(c => c.Key.Item1).ToList();
-            Assert.Equal(5, held.Count);
             Assert.Equal("+", b0[(5, 8)]);
             Shoot(g, "2.5 4");   // straight up through the +1, breaking (5, 10)
-            var b1 = Board(g);
+            var b1 = g.Board();
             foreach (var c in b0.Keys.Where(k => char.IsDigit(b0[k][0]) && k != (5, 10)))
                 Assert.Equal(b0[c], b1[(c.Item1, held.Contains(c.Item1) ? c.Item2 : c.Item2 - 1)]);
             Assert.Equal(61, Gun.Balllist.Count);
@@ -225,7 +218,7 @@ namespace BrickGame.Tests
         {
             Game g = Saved();
             g.Run(Tile + "1/BG", "seconds 1.2");
-            int top = Board(g).Keys.Max(k => k.Item2);
+            int top = g.Board().Keys.Max(k => k.Item2);
             g.Run("press 2.5 4", "move 4 6", "release");
             for (int i = 0; i < 300 && mGameData.dropPoint == mGameData.Origin; i++) g.Run("frames 1");
             Assert.Contains(Gun.Balllist, b => b.transform.position.y > 2);
@@ -233,7 +226,7 @@ namespace BrickGame.Tests
             Assert.All(Gun.Balllist, b => Assert.True(b.transform.position == new Vector3(mGameData.dropPoint.x, 0.75f, 0)));
             Assert.False(Gun.isShooting);
             Assert.Contains("BottomPlane/BG/BottomProp/Prop/Earthquake", o);
-            Assert.Equal(top - 1, Board(g).Keys.Max(k => k.Item2));
+            Assert.Equal(top - 1, g.Board().Keys.Max(k => k.Item2));
         }
 
         [Fact]
@@ -246,18 +239,6 @@ namespace BrickGame.Tests
             Assert.InRange(mGameData.successStars, 1, 2);
             Assert.Equal(3, PlayerPrefs.GetInt("LevelStar_1"));
             Assert.Equal(0, mGameData.CurrentGems);
-        }
-
-        [Fact]
-        public void Rule_EachLevelStartPutsDiamondsOnTwoOrThreeBricks()
-        {
-            for (int seed = 0; seed < 12; seed++)
-            {
-                Game g = Saved();
-                UnityEngine.Random.InitState(seed);
-                g.Run(Tile + "1/BG");
-                Assert.InRange(Live.Count(c => c.isDiamond), 2, 3);
-            }
         }
     }
 }

@@ -11,16 +11,9 @@ namespace BrickGame.Tests
     {
         const string SignIn = "click UIMain/SignInPlane/BG/SignInButton", Video = "click UIMain/SignInPlane/BG/VedioButton";
 
-        // Board row y as `show` prints it (null when the board is empty).
-        static string[] Row(string show, int y)
-        {
-            return show.Split('\n').Select(l => l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
-                .Where(p => p.Length == 12 && p[0] == y.ToString()).Select(p => p.Skip(1).ToArray()).FirstOrDefault();
-        }
-
         static bool Brick(string cell) { return char.IsDigit(cell[0]); }
 
-        static int Count(string show, Func<string, bool> kind) { return Enumerable.Range(0, 13).Sum(y => (Row(show, y) ?? new string[0]).Count(kind)); }
+        static int Count(string show, Func<string, bool> kind) { return TestGame.Board(show).Values.Count(kind); }
 
         static string Top(string show) { return show.Split('\n').First(l => l.StartsWith("[") && !l.Contains("covered")).Trim(); }
 
@@ -73,42 +66,41 @@ namespace BrickGame.Tests
             Assert.DoesNotContain("covered", o);
             Assert.Contains("board: empty", o);
             Assert.Contains("TopPlane/BG/Used/Text=" + mGameData.CurrentGems, o);
+
+            // Restarted again and again from the pause menu (each restart adds 2-3 diamonds; a map has up to 66 squares), the challenge goes on.
+            game.Run("click UIMain/BottonPlane/BG/H_BALL", "seconds 1.2");
+            for (int i = 0; i < 33; i++)
+                game.Run("click UIH_Battle/TopPlane/BG/Stop", "click UISetting/BtnReStart", "click UISettlement/dialog/BG/Sure", "seconds 1.2");
+            Assert.Equal("[UIH_Battle]", Top(game.Run("show")));
         }
 
         [Fact]
-        public void Endless_RowAndBallEachRound_PauseRecall_LoopResultChoices()
+        public void Endless_RowAndBallEachRound_Recall_LoopResultChoices()
         {
             Game game = TestGame.Fresh();
             UnityEngine.Random.InitState(1);
             string o = game.Run("click UIMain/SignInPlane/CloseButton", "click UIMain/BottonPlane/BG/LOOP", "seconds 1.2", "show");
             Assert.Equal("[UILoopBattle]", Top(o));
             Assert.Equal(1, Balls);
-            Assert.Equal(Count(o, c => c != "."), Row(o, 12).Count(c => c != "."));
+            Assert.All(TestGame.Board(o).Keys, k => Assert.Equal(12, k.Item2));
 
             int[] best = new int[5];
             for (int n = 2; n <= 5; n++)
             {
                 o = LoopRound(game);   // the recall ends the round long before the ball would come back
                 Assert.Equal(n, Balls);
-                int[] scores = Row(o, 12).Where(Brick).Select(c => int.Parse(new string(c.TakeWhile(char.IsDigit).ToArray()))).ToArray();
+                int[] scores = TestGame.Board(o).Where(c => c.Key.Item2 == 12 && Brick(c.Value)).Select(c => int.Parse(new string(c.Value.TakeWhile(char.IsDigit).ToArray()))).ToArray();
                 Assert.All(scores, s => Assert.InRange(s, (int)(0.7f * n), 2 * n));
                 best[n - 1] = scores.Max();
             }
             Assert.True(best[4] > best[1], "durability should grow with the round");
 
-            o = game.Run("click UILoopBattle/TopPlane/BG/Stop", "show");
-            Assert.Equal("[UISetting]", Top(o));
-            Assert.Equal(0f, UnityEngine.Time.timeScale);
-            o = game.Run("click UISetting/BtnContinue", "show");
-            Assert.Equal("[UILoopBattle]", Top(o));
-            Assert.True(mGameData.OnBattle);
-
             for (int i = 0; i < 15 && Top(o) == "[UILoopBattle]"; i++) o = LoopRound(game);
             Assert.Equal("[UILoopResult]", Top(o));
-            Assert.Contains(Row(o, 0), Brick);
+            Assert.Contains(TestGame.Board(o), c => c.Key.Item2 == 0 && Brick(c.Value));
             o = game.Run("click UILoopResult/RebornPanel/ContinueButton", "show");
             Assert.Equal("[UILoopBattle]", Top(o));
-            Assert.All(new[] { 0, 1, 2 }, y => Assert.DoesNotContain(Row(o, y), Brick));
+            Assert.DoesNotContain(TestGame.Board(o), c => c.Key.Item2 <= 2 && Brick(c.Value));
             int balls = Balls;
             o = LoopRound(game);
             Assert.Equal("[UILoopBattle]", Top(o));

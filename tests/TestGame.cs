@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using BrickHost;
 using Xunit;
@@ -33,6 +34,25 @@ namespace BrickGame.Tests
                 output += game.Run(command);
             }
             return output;
+        }
+
+        /// <summary>The board as `show` prints it: (column, row) -> mark of each occupied cell.</summary>
+        public static Dictionary<(int, int), string> Board(string show)
+        {
+            var cells = new Dictionary<(int, int), string>();
+            foreach (string line in show.Split('\n'))
+            {
+                string[] t = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                int row;
+                if (t.Length == 12 && int.TryParse(t[0], out row))
+                    for (int x = 0; x <= 10; x++) if (t[x + 1] != ".") cells[(x, row)] = t[x + 1];
+            }
+            return cells;
+        }
+
+        public static Dictionary<(int, int), string> Board(this Game game)
+        {
+            return Board(game.Run("show"));
         }
     }
 }

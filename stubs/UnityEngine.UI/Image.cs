@@ -1,10 +1,9 @@
-// Stand-in for UnityEngine.UI.Image: a UI picture with its sprite, colour and fill amount (0..1).
+// Stand-in for UnityEngine.UI.Image: a UI picture with its sprite and fill amount (0..1).
 namespace UnityEngine.UI
 {
     public class Image : MonoBehaviour
     {
         public Sprite sprite;
-        public Color color = Color.white;
         [SerializeField] float m_FillAmount = 1f;
 
         public float fillAmount

@@ -1,4 +1,4 @@
-// Stand-in for Unity's BoxCollider2D: a rectangle of size around offset, turned and scaled with its transform.
+// Stand-in for Unity's BoxCollider2D: a rectangle of size around its position, turned and scaled with its transform.
 namespace UnityEngine
 {
     public sealed class BoxCollider2D : Collider2D

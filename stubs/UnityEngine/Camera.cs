@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public sealed class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;   // half the view height in world units
         public int pixelWidth = 720;
         public int pixelHeight = 1280;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's CircleCollider2D: a circle of radius around offset, scaled by the larger of the x/y scales.
+// Stand-in for Unity's CircleCollider2D: a circle of radius around its position, scaled by the larger of the x/y scales.
 using System;
 
 namespace UnityEngine
@@ -12,7 +12,7 @@ namespace UnityEngine
         internal override void BuildShape(Transform t)
         {
             isCircle = true;
-            worldCenter = WorldOffset(t);
+            worldCenter = t.position;
             Vector3 s = t.lossyScale;
             worldRadius = m_Radius * MathF.Max(MathF.Abs(s.x), MathF.Abs(s.y));
         }

@@ -6,7 +6,6 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         [SerializeField] private bool m_IsTrigger;
-        [SerializeField] private Vector2 m_Offset;
 
         static int nextId;
         internal readonly int id = ++nextId;
@@ -21,12 +20,7 @@ namespace UnityEngine
         internal Vector2[] polygon;   // world points when !isCircle
         internal Vector2 min, max;
 
-        // ColliderGrid bookkeeping.
-        internal bool inCells, inLarge;
-        internal int cellX0, cellY0, cellX1, cellY1, queryStamp;
-
         public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
-        public Vector2 offset { get { return m_Offset; } set { m_Offset = value; Reshaped(); } }
 
         /// <summary>World-space axis-aligned box around the shape.</summary>
         public Bounds bounds
@@ -68,7 +62,6 @@ namespace UnityEngine
         internal void Reshaped()
         {
             shapeVersion++;
-            ColliderGrid.MarkDirty(this);
         }
 
         internal void SetPolygon(Transform t, Vector2[] localPoints)
@@ -76,9 +69,7 @@ namespace UnityEngine
             isCircle = false;
             polygon = new Vector2[localPoints.Length];
             for (int i = 0; i < localPoints.Length; i++)
-                polygon[i] = t.TransformPoint(localPoints[i] + m_Offset);
+                polygon[i] = t.TransformPoint(localPoints[i]);
         }
-
-        internal Vector2 WorldOffset(Transform t) { return t.TransformPoint(m_Offset); }
     }
 }

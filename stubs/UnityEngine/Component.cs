@@ -1,6 +1,4 @@
 // Stand-in for Unity's Component: something attached to a GameObject.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -15,8 +13,6 @@ namespace UnityEngine
         internal override void SetName(string value) { go.name = value; }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
-        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Debug: messages kept in Debug.Logged; printed only with env BRICKGAME_VERBOSE (exceptions always go to stderr).
+// Stand-in for Unity's Debug: messages kept in Debug.Logged and written to stderr.
 using System;
 using System.Collections.Generic;
 
@@ -9,24 +9,22 @@ namespace UnityEngine
         /// <summary>Stand-in only: every message logged since the last PlayerLoop.Reset.</summary>
         public static readonly List<string> Logged = new List<string>();
 
-        static bool Verbose { get { return !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("BRICKGAME_VERBOSE")); } }
-
         public static void Log(object message)
         {
             Logged.Add(Convert.ToString(message));
-            if (Verbose) Console.Out.WriteLine(message);
+            Console.Error.WriteLine(message);
         }
 
         public static void LogWarning(object message)
         {
             Logged.Add("Warning: " + message);
-            if (Verbose) Console.Error.WriteLine("Warning: " + message);
+            Console.Error.WriteLine("Warning: " + message);
         }
 
         public static void LogError(object message)
         {
             Logged.Add("Error: " + message);
-            if (Verbose) Console.Error.WriteLine("Error: " + message);
+            Console.Error.WriteLine("Error: " + message);
         }
 
         public static void LogException(Exception exception)

@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         internal static readonly List<string> labels = new List<string>();
 
-        public static void Label(string text) { labels.Add(text); }
         public static void Label(string text, GUIStyle style) { labels.Add(text); }
     }
 }

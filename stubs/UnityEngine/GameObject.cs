@@ -13,7 +13,6 @@ namespace UnityEngine
         internal bool activeSelfValue = true;
         public int layer;
         public string tag = "Untagged";
-        internal bool hasCollider;
 
         /// <summary>A new active scene root with a Transform.</summary>
         public GameObject(string name)
@@ -65,7 +64,6 @@ namespace UnityEngine
         {
             c.go = this;
             components.Add(c);
-            if (c is Collider2D) hasCollider = true;
             PlayerLoop.Register(c);
         }
 
@@ -86,21 +84,6 @@ namespace UnityEngine
             foreach (Component c in components)
                 if (c is T) return (T)(object)c;
             return default(T);
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-                if (type.IsInstanceOfType(c)) return c;
-            return null;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            var list = new List<T>();
-            foreach (Component c in components)
-                if (c is T) list.Add((T)(object)c);
-            return list.ToArray();
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)

@@ -8,7 +8,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get { return position; } }
 
-        public static bool GetMouseButton(int button) { return button == 0 && held; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
 

@@ -1,13 +1,10 @@
 // Stand-in for Unity's Physics2D: raycasts and overlap tests against the colliders' world shapes (no simulation).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public static class Physics2D
     {
-        static readonly List<Collider2D> candidates = new List<Collider2D>();
-
         /// <summary>
         /// Nearest hit along the ray within distance, against enabled colliders of active objects on the mask's layers.
         /// A ray starting inside a collider hits it at distance 0 (point = origin, normal = -direction).
@@ -21,8 +18,7 @@ namespace UnityEngine
             Vector2 lo = new Vector2(MathF.Min(origin.x, end.x), MathF.Min(origin.y, end.y));
             Vector2 hi = new Vector2(MathF.Max(origin.x, end.x), MathF.Max(origin.y, end.y));
             float bestT = float.PositiveInfinity;
-            ColliderGrid.Query(lo, hi, candidates);
-            foreach (Collider2D c in candidates)
+            foreach (Collider2D c in PlayerLoop.colliders)
             {
                 if (c.destroyed || !c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 c.UpdateShape();

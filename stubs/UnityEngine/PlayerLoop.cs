@@ -25,7 +25,6 @@ namespace UnityEngine
         public static void Frame(float dt)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = dt;
             float frameDelta = dt * Time.timeScale;
             Time.deltaTime = frameDelta;
             Time.time += frameDelta;
@@ -85,7 +84,6 @@ namespace UnityEngine
             coroutines.Clear();
             pendingDestroy.Clear();
             triggerPairs.Clear();
-            ColliderGrid.Clear();
             fixedAccumulator = 0;
             Time.Reset();
             Input.Reset();
@@ -104,11 +102,7 @@ namespace UnityEngine
         internal static void Register(Component c)
         {
             if (c is MonoBehaviour) behaviours.Add((MonoBehaviour)c);
-            else if (c is Collider2D)
-            {
-                colliders.Add((Collider2D)c);
-                ColliderGrid.MarkDirty((Collider2D)c);
-            }
+            else if (c is Collider2D) colliders.Add((Collider2D)c);
         }
 
         /// <summary>Brings every behaviour in root's hierarchy up to date with its active/enabled state (Awake, OnEnable, OnDisable).</summary>
@@ -187,18 +181,16 @@ namespace UnityEngine
 
         // ---- triggers ----
 
-        static readonly List<Collider2D> triggerCandidates = new List<Collider2D>();
-
         static void TriggerPass()
         {
             var now = new HashSet<long>();
             var enters = new List<Collider2D>();
-            foreach (Collider2D a in colliders.ToArray())
+            Collider2D[] all = colliders.ToArray();
+            foreach (Collider2D a in all)
             {
                 if (!a.isTrigger || a.destroyed || !a.enabled || !a.gameObject.activeInHierarchy) continue;
                 a.UpdateShape();
-                ColliderGrid.Query(a.min, a.max, triggerCandidates);
-                foreach (Collider2D b in triggerCandidates)
+                foreach (Collider2D b in all)
                 {
                     // a pair of two triggers is handled once, from the one with the smaller id
                     if (b == a || b.destroyed || !b.enabled || a.go == b.go || (b.isTrigger && b.id < a.id)) continue;
@@ -325,8 +317,6 @@ namespace UnityEngine
             if (!any) return;
             objects.RemoveAll(o => o.destroyed);
             behaviours.RemoveAll(b => b.destroyed);
-            foreach (Collider2D c in colliders)
-                if (c.destroyed) ColliderGrid.MarkDirty(c);
             colliders.RemoveAll(c => c.destroyed);
         }
 

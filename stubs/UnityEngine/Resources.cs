@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        static readonly string[] textExtensions = { ".txt", ".json", ".bytes" };
+        static readonly string[] textExtensions = { ".txt", ".json" };
         static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         static readonly Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
 
@@ -20,7 +20,7 @@ namespace UnityEngine
             prefabs[path] = prefab;
         }
 
-        /// <summary>TextAsset from Resources/path(.txt|.json|.bytes), GameObject from RegisterPrefab, Sprite as a placeholder named by path; else null.</summary>
+        /// <summary>TextAsset from Resources/path(.txt|.json), GameObject from RegisterPrefab, Sprite as a placeholder named by path; else null.</summary>
         public static T Load<T>(string path) where T : Object
         {
             if (typeof(T) == typeof(GameObject))
@@ -43,21 +43,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        /// <summary>The text files directly in Resources/folder, sorted by name.</summary>
-        public static T[] LoadAll<T>(string folder) where T : Object
-        {
-            var list = new List<T>();
-            string dir = Path.Combine(Root, folder);
-            if (typeof(T).IsAssignableFrom(typeof(TextAsset)) && Directory.Exists(dir))
-            {
-                string[] files = Directory.GetFiles(dir);
-                Array.Sort(files, StringComparer.Ordinal);
-                foreach (string file in files)
-                    if (Array.IndexOf(textExtensions, Path.GetExtension(file)) >= 0) list.Add((T)(Object)ReadText(file));
-            }
-            return list.ToArray();
         }
 
         static TextAsset ReadText(string file)

@@ -23,7 +23,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; MarkDirty(); } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; MarkDirty(); } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; MarkDirty(); } }
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -37,10 +36,8 @@ namespace UnityEngine
             set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { UpdateWorld(); return worldScale; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 
@@ -145,22 +142,13 @@ namespace UnityEngine
         {
             if (dirty) return;   // a dirty transform has only dirty descendants
             dirty = true;
-            Moved();
             foreach (Transform c in children) c.MarkDirty();
         }
 
         void ForceDirty()
         {
             dirty = true;
-            Moved();
             foreach (Transform c in children) c.ForceDirty();
-        }
-
-        void Moved()
-        {
-            if (go == null || !go.hasCollider) return;
-            foreach (Component c in go.components)
-                if (c is Collider2D) ColliderGrid.MarkDirty((Collider2D)c);
         }
 
         void UpdateWorld()
