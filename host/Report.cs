@@ -175,9 +175,9 @@ namespace BrickHost
             sb.AppendLine("state: mode=" + mGameData.mGameModel + " OnBattle=" + mGameData.OnBattle + " level=" + mGameData.currentLevel
                 + " score=" + mGameData.CurrentScore + " gems=" + mGameData.CurrentGems
                 + " balls=" + gun.Balllist.Count + " BallNum=" + mGameData.BallNum + " drop=" + Point(mGameData.dropPoint)
-                + (gun.Balllist.Count > 0 ? " ball1=" + Point(gun.Balllist[0].transform.position) : "")
                 + " sound=" + (DarkTonic.MasterAudio.MasterAudio.IsMuted ? "muted" : "on")
-                + (gun.Balllist.Count > 0 ? " skin=" + gun.Balllist[0].transform.Find("Sprite").GetComponent<SpriteRenderer>().sprite.name : ""));
+                + (gun.Balllist.Count > 0 ? " ball1=" + Point(gun.Balllist[0].transform.position)
+                    + " skin=" + gun.Balllist[0].transform.Find("Sprite").GetComponent<SpriteRenderer>().sprite.name : ""));
             sb.AppendLine("  successStars=" + mGameData.successStars + " totalStars=" + mGameData.TotalScore
                 + " thresholds=" + mGameData.oneStar + "/" + mGameData.twoStar + "/" + mGameData.threeStar
                 + " items=" + string.Join(",", items) + " timeScale=" + Time.timeScale.ToString(CultureInfo.InvariantCulture));

@@ -76,7 +76,7 @@ public static class DataManager
         }
         mGameData.CurrentBallPerfabs = PlayerPrefs.GetInt(CurrentSkinKey, 0);
         mGameData.CurrentSignInTimes = PlayerPrefs.GetInt(SignInTimesKey, 0);
-        mGameData.SignInTimer = PlayerPrefs.HasKey(SignInTimerKey) ? PlayerPrefs.GetString(SignInTimerKey) : string.Empty;
+        mGameData.SignInTimer = PlayerPrefs.GetString(SignInTimerKey, string.Empty);
         mGameData.isAward = PlayerPrefs.GetInt(IsAwardKey, 0) == 1;
         mGameData.OpenGiftTimeDay = PlayerPrefs.GetInt(GiftDayKey, 0);
         mGameData.OpenGiftTimeHour = PlayerPrefs.GetInt(GiftHourKey, 0);
