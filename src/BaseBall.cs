@@ -277,12 +277,13 @@ public class BaseBall : MonoBehaviour
                     //获取反射方向
                     DirectionVec2 = transform.TransformDirection(Vector3.up);
                     hit.collider.gameObject.SendMessage("OnRaycast", Attack);
-                    // A bounce that comes out exactly straight up or straight left is tilted by
-                    // 0.4 on x, so the ball cannot repeat the same straight path between two
+                    // A bounce that comes out exactly straight up or straight left is turned by
+                    // 0.4 across its path (up becomes up-left, left becomes down-left), ball and
+                    // rays alike, so the ball cannot repeat the same straight path between two
                     // surfaces.
                     if (DirectionVec2 == Vector2.up || DirectionVec2 == Vector2.left)
                     {
-                        DirectionVec2 -= new Vector2(0.4f, 0);
+                        SetDirectionVec2(DirectionVec2 + new Vector2(-DirectionVec2.y, DirectionVec2.x) * 0.4f);
                     }
                     else
                     {

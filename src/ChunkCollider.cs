@@ -141,9 +141,9 @@ public class ChunkCollider : BaseCollider
         if (DesScore >= 10 && !isDiamond)
         {
             DesScore = 0;
-            totalColor = new HSBColor(H / 359f, S / 255f, B / 255f).ToColor();
             H += 5f;
             H = Mathf.Clamp(H, 277, 353);
+            totalColor = new HSBColor(H / 359f, S / 255f, B / 255f).ToColor();
             mSprite.color = totalColor;
         }
         mSprite.color = hightColor;

@@ -172,7 +172,7 @@ public static class DataManager
     }
 
     /// <summary>
-    /// 无限模式权重表：Tables/LoopBattle.json {"Loop":[{"ID","weight"}...], "Durability":{"高耐久":n}}
+    /// 无限模式权重表：Tables/LoopBattle.json {"Loop":[{"ID","weight"}...], "Durability":{"高耐久":n,"普通耐久":n}}
     /// </summary>
     static void LoadLoopTable()
     {

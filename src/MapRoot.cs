@@ -159,16 +159,25 @@ public class MapRoot : MonoBehaviour
     {
         // The int Range excludes the upper bound, so this yields 2 or 3 diamonds.
         diamond = UnityEngine.Random.Range(2, 4);//产生宝石的数量
+        // No more than the square chunks that are not diamonds yet, so the draw below always ends.
+        int squares = 0;
+        for (int i = 0; i < _baseColliders.Count; i++)
+        {
+            ChunkCollider chunk = _baseColliders[i] as ChunkCollider;
+            if (_baseColliders[i].colliderType == ColliderType.Chunk && chunk.isSquare && !chunk.isDiamond)
+                squares++;
+        }
+        diamond = Math.Min(diamond, squares);
         for (int i = 0; i < diamond;)
         {
-            // Draws until 2–3 square chunks are found. The else branch rerolls into a value the
-            // loop then discards. With no square chunks in the level, the loop never ends.
+            // Draws until that many distinct square chunks are found. The else branch rerolls
+            // into a value the loop then discards.
             int r = UnityEngine.Random.Range(0, _baseColliders.Count);
             if (_baseColliders[r].colliderType == ColliderType.Chunk)
             {
 
                 ChunkCollider baseCollider = _baseColliders[r] as ChunkCollider;
-                if (baseCollider.isSquare)
+                if (baseCollider.isSquare && !baseCollider.isDiamond)
                 {
                     _baseColliders[r].mSprite.sprite = diamondSprite;
                     _baseColliders[r].mSprite.color = new Color(1, 1, 1, 1f);
@@ -706,44 +715,33 @@ public class MapRoot : MonoBehaviour
     {
         if (!mGameData.OnBattle)
             return;
-        int layer = 0;
+        int layer = int.MaxValue;
         HideAnim();
         if (mGameData.mGameModel == GameModel.C_Battle)
         {
-            // The loop stops at i > 0, so each block is compared with its predecessor in list
-            // order. The row chosen is the last such pair found, not necessarily the lowest row on
-            // the board.
-            for (int i = _baseColliders.Count - 1; i > 0; i--)
+            // Every live block is compared with the lowest row found so far, so the row chosen is
+            // the lowest on the board, wherever its blocks stand in the list.
+            for (int i = _baseColliders.Count - 1; i >= 0; i--)
             {
                 if (_baseColliders[i].colliderType == ColliderType.Chunk && !_baseColliders[i].isDestory)
                 {
-                    if (_baseColliders[i - 1].colliderType == ColliderType.Chunk && !_baseColliders[i - 1].isDestory)
+                    if (_baseColliders[i].Pos_y <= layer)
                     {
-                        if (_baseColliders[i].Pos_y <= _baseColliders[i - 1].Pos_y)
-                        {
-                            layer = _baseColliders[i].Pos_y;
-                        }
+                        layer = _baseColliders[i].Pos_y;
                     }
                 }
             }
         }
         else
         {
-            // Walks adjacent pairs and keeps the smaller Pos_y of each live pair. Each live block
-            // resets layer, so the result reflects the last pair visited rather than a global
-            // minimum.
-            for (int i = 0; i < _baseColliders.Count - 1; i++)
+            // Keeps the smallest Pos_y of the live blocks, the same as above.
+            for (int i = 0; i < _baseColliders.Count; i++)
             {
                 if (_baseColliders[i].colliderType == ColliderType.Chunk && !_baseColliders[i].isDestory)
                 {
+                    if (layer >= _baseColliders[i].Pos_y)
                     {
                         layer = _baseColliders[i].Pos_y;
-                        if (_baseColliders[i + 1].colliderType == ColliderType.Chunk
-                            && !_baseColliders[i + 1].isDestory
-                            && layer >= _baseColliders[i + 1].Pos_y)
-                        {
-                            layer = _baseColliders[i + 1].Pos_y;
-                        }
                     }
                 }
             }
@@ -856,8 +854,8 @@ public class MapRoot : MonoBehaviour
                 }
             }
         }
-        // Three obstacles are placed with no further count check. With one or two free cells, the
-        // later picks hit an empty list and throw.
+        // Up to three obstacles are placed, each on a free cell of its own. With one or two free
+        // cells, the picks after those find the list empty and place nothing.
         if (v2Pos.Count <= 0)
             return;
         OnRandomPropObj();
@@ -866,6 +864,8 @@ public class MapRoot : MonoBehaviour
     }
     private void OnRandomPropObj()
     {
+        if (v2Pos.Count <= 0)
+            return;
         int t = UnityEngine.Random.Range(0, v2Pos.Count);// 障碍物随机出现的位置
         // The int range yields 0 or 1, so barColliders needs at least two entries.
         int t1 = UnityEngine.Random.Range(0, 2);         // 随机出现 种类
@@ -1015,6 +1015,11 @@ public class MapRoot : MonoBehaviour
         {
             totalNum += mGameData.loopBattleDic["Loop_" + i].weight;
         }
+        maxNum = 0;
+        foreach (int weight in mGameData.loopDurabilityDic.Values)
+        {
+            maxNum += weight;
+        }
         // One column per x from 0 to 10, matching the 11-wide grid scanned by Onlightning.
         for (int j = 0; j < 11; j++)
         {
@@ -1027,16 +1032,15 @@ public class MapRoot : MonoBehaviour
     {
         int index = 0;
         // Random.Range with int bounds excludes the upper bound, so the roll is at most
-        // totalNum-1. When totalNum is 0 the roll is 0, and the first entry is picked if its
-        // weight is 0.
+        // totalNum-1. When totalNum is 0 the roll is 0, and no entry is picked.
         int ran = UnityEngine.Random.Range(0, totalNum);
         for (int j = 0; j < mGameData.loopBattleDic.Count; j++)
         {
             // Weighted pick: the cumulative weight is compared with a roll in [0, totalNum). With
-            // weights 5,3,2 and a roll of 5, the first entry gives 5 >= 5, so it wins. Because the
-            // test is >=, a roll of 0 always picks the first entry.
+            // weights 5,3,2 and a roll of 5, the first entry gives 5 > 5, false, so the second
+            // wins. Each entry wins as many rolls as its weight, and a weight of 0 never wins.
             index += mGameData.loopBattleDic["Loop_" + j].weight;
-            if (index >= ran)
+            if (index > ran)
             {
                 switch (mGameData.loopBattleDic["Loop_" + j].ID)
                 {
@@ -1050,8 +1054,8 @@ public class MapRoot : MonoBehaviour
                     case "启闭开":
                     case "启闭关":
                     case "炸弹砖块":
-                        // maxNum is only read here. With maxNum 0 the roll is always 0, so the
-                        // high-durability branch is taken whenever that threshold is 0 or more.
+                        // maxNum is the durability table's total weight, so a roll at or below
+                        // the 高耐久 weight gives high durability and any higher roll normal.
                         int ran1 = UnityEngine.Random.Range(0, maxNum);
                         int x = 0;
                         if (ran1 <= mGameData.loopDurabilityDic["高耐久"])

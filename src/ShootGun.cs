@@ -203,8 +203,10 @@ public class ShootGun : MonoBehaviour
                 PanelManager.instance.uILoopBattle.ShowBottmBar(1);
             }
 
-            // Undoes the speed-up from the previous round before the next aim.
+            // Undoes the speed-up from the previous round before the next aim, timer included.
             Time.timeScale = 1;
+            canPlusSpeed = false;
+            timer = 8;
             i = 0;
             for (int i = 0; i < AdditionNum; i++)
             {

@@ -211,26 +211,29 @@ public class UIH_Battle : BaseView
                     remainHour--;
                 }
             }
-            // Minutes left in the current hour of the 24h wait. Example: opened at minute 10, now
-            // minute 25, gives 59 - 15 = 44.
-            remainMinute = 59 - Mathf.Abs(System.DateTime.Now.Minute - mGameData.OpenGiftTimerMinute);
-            // Seconds elapsed since the stored open second; the seconds field shows 59 minus this.
-            Timer = Mathf.Abs(System.DateTime.Now.Second - mGameData.OpenGiftTimerSecond);
+            // Time passed since the open time, each unit borrowing from the next one up. Example:
+            // opened at 10:50:40, now 11:05:20, gives 0 h 14 min 40 s.
+            int passSecond = System.DateTime.Now.Second - mGameData.OpenGiftTimerSecond;
+            int passMinute = System.DateTime.Now.Minute - mGameData.OpenGiftTimerMinute - (passSecond < 0 ? 1 : 0);
+            // Minutes left in the current hour of the 24h wait: 59 - 14 = 45 in the example.
+            remainMinute = 59 - (passMinute + 60) % 60;
+            // Seconds passed in the current minute; the seconds field shows 59 minus this.
+            Timer = (passSecond + 60) % 60;
             // Same calendar day: hours left are counted directly from the open hour.
             if (System.DateTime.Now.Day - mGameData.OpenGiftTimeDay == 0)
             {
                 // Example: opened at 14h, now 16h, gives 23 - 2 = 21.
-                remainHour = 23 - Mathf.Abs(System.DateTime.Now.Hour - mGameData.OpenGiftTimeHour);
+                remainHour = 23 - Mathf.Abs(System.DateTime.Now.Hour - mGameData.OpenGiftTimeHour - (passMinute < 0 ? 1 : 0));
                 
             }
-            else if(Mathf.Abs(System.DateTime.Now.Day - mGameData.OpenGiftTimeDay) == 1) //相差一天
+            else if(System.DateTime.Now.AddDays(-1).Day == mGameData.OpenGiftTimeDay) //相差一天（月末也算）
             {
-                remainHour = 23 - Mathf.Abs(System.DateTime.Now.Hour + (24 - mGameData.OpenGiftTimeHour));
+                remainHour = 23 - Mathf.Abs(System.DateTime.Now.Hour + (24 - mGameData.OpenGiftTimeHour) - (passMinute < 0 ? 1 : 0));
             }
             else
             {
-                // Two or more days apart, or a month change where the day difference is not 1: the
-                // countdown is dropped and the gift becomes available again.
+                // Two or more days apart: the countdown is dropped and the gift becomes available
+                // again.
                 mGameData.isAward = false;
                 // Resets the open time to zero; ShowOpenedGift then overwrites it with its
                 // out-of-range values because isAward is now false.

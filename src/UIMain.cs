@@ -507,7 +507,7 @@ public class UIMain : BaseView {
             if (isSign)
             {
                 // When the counter was wrapped from 7 to 1, temp - 1 is 0, so this pays the day-1
-                // reward rather than day 7.
+                // reward, the same one the claim after day 7 paid.
                 CheckVedio(temp - 1, 1);
                 SignVedioButton.interactable = false;
             }

@@ -107,7 +107,7 @@ public static class mGameData
     /// </summary>
     public static Dictionary<string, LoopBattle> loopBattleDic = new Dictionary<string, LoopBattle>();
     /// <summary>
-    /// 无限模式耐久配置："高耐久"
+    /// 无限模式耐久权重："高耐久"、"普通耐久"
     /// </summary>
     public static Dictionary<string, int> loopDurabilityDic = new Dictionary<string, int>();
     #endregion

@@ -129,6 +129,14 @@ namespace BrickGame.Tests
             o = g.Run("show");
             Assert.Contains("Reborn/BG/ContinueButton", o);
             Assert.DoesNotContain("SuccessPlane", o);
+
+            // Straight up into a 1-brick slope, which breaks and sends the ball right: it comes back off the wall turned, not left and right for ever.
+            g = Saved();
+            g.Run(Tile + "1/BG", "seconds 1.2");
+            GameController._instance.mapRoot.levelBuilder.LoadLevelUsingStr("4 5 5 1");
+            GameController._instance.mapRoot.OnBattle();
+            Shoot(g, "2.5 4");
+            Assert.False(Gun.isShooting);
         }
 
         [Fact]

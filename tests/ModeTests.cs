@@ -19,9 +19,9 @@ namespace BrickGame.Tests
 
         static int Balls { get { return GameController._instance.mapRoot.shootGun.Balllist.Count; } }
 
-        static string PlayChallenge(Game game)
+        static string PlayChallenge(Game game, string aim = "4 6")
         {
-            return game.Run("seconds 1.2", "press 2.5 3", "move 4 6", "release", "seconds 25", "show");
+            return game.Run("seconds 1.2", "press 2.5 3", "move " + aim, "release", "seconds 25", "show");
         }
 
         // One endless round, ended early with the recall button.
@@ -54,10 +54,19 @@ namespace BrickGame.Tests
             Assert.Contains("TopPlane/BG/TitleScore=0", o);
             Assert.Equal(100, Balls);
             Assert.True(Count(o, Brick) > left, "restart should lay out a fresh map");
+            // The countdown borrows across units: opened 59 s ago, a day minus 59 s is left.
+            while (DateTime.Now.Second >= 58) System.Threading.Thread.Sleep(100);
+            DateTime opened = DateTime.Now.AddSeconds(-59);
+            mGameData.OpenGiftTimeDay = opened.Day;
+            mGameData.OpenGiftTimeHour = opened.Hour;
+            mGameData.OpenGiftTimerMinute = opened.Minute;
+            mGameData.OpenGiftTimerSecond = opened.Second;
+            Assert.Matches(new Regex(@"TopPlane/BG/Gift/Time=23:5(9:00|8:59)"), game.Run("frames 1", "show"));
 
             int gems = mGameData.CurrentGems;
-            o = PlayChallenge(game);
+            o = PlayChallenge(game, "1 7");   // a round past the 8 s speed-up
             Assert.Equal("[UIH_BattleResult]", Top(o));
+            Assert.Equal(1f, UnityEngine.Time.timeScale);
             Assert.True(mGameData.CurrentScore >= DataManager.GetGiftInfo(1).score);
             Assert.Equal(gems + GameController._instance.mapRoot.diamondCount, mGameData.CurrentGems);
 
@@ -91,6 +100,7 @@ namespace BrickGame.Tests
                 Assert.Equal(n, Balls);
                 int[] scores = TestGame.Board(o).Where(c => c.Key.Item2 == 12 && Brick(c.Value)).Select(c => int.Parse(new string(c.Value.TakeWhile(char.IsDigit).ToArray()))).ToArray();
                 Assert.All(scores, s => Assert.InRange(s, (int)(0.7f * n), 2 * n));
+                if (n == 5) Assert.Contains(scores, s => s < 6);   // normal durability as well as high (6 and more)
                 best[n - 1] = scores.Max();
             }
             Assert.True(best[4] > best[1], "durability should grow with the round");
@@ -161,6 +171,15 @@ namespace BrickGame.Tests
             Assert.Contains("SignInPlane/BG/Day2/Check=claimed", o);
             Assert.DoesNotContain("SignInButton", o);
             Assert.Equal(2, mGameData.CurrentSignInTimes);
+
+            // The day after day 7, the video doubles day 1.
+            mGameData.CurrentSignInTimes = 7;
+            mGameData.SignInTimer = DateTime.Now.AddDays(-1).ToString("yyyyMMdd");
+            game.Run("quit");
+            game = TestGame.Restart();
+            game.Run(Video);
+            Assert.Equal(200, mGameData.CurrentGems);
+            Assert.Equal(1, mGameData.CurrentSignInTimes);
         }
 
         [Fact]
