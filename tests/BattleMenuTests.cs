@@ -125,9 +125,7 @@ namespace BrickGame.Tests
             Assert.All(Names, name => Assert.Contains("Prop/" + name + "/Count=1\n", show));
 
             // Destroy takes the lowest row wherever it stands in the list, in level and endless mode alike.
-            Load("0 3 9 50\n0 5 11 50\n0 7 11 50");
-            game.Run(Prop + "Destroy");
-            Assert.Equal(new[] { ".", "50", "50" }, new[] { Cell(Board(game), 3, 9), Cell(Board(game), 5, 11), Cell(Board(game), 7, 11) });
+            DestroyTakesTheLowestRow(game, "UIBattle");
 
             // Flash with two free cells left places two bars.
             Load(string.Join("\n", from x in Enumerable.Range(0, 11) from y in Enumerable.Range(1, 11) where y > 1 || x % 10 != 0 select $"0 {x} {y} 50"));
@@ -136,9 +134,16 @@ namespace BrickGame.Tests
 
             game = Given(1, 0);
             game.Run("click UIMain/SignInPlane/CloseButton", "click UIMain/BottonPlane/BG/LOOP", "seconds 1.2");
+            DestroyTakesTheLowestRow(game, "UILoopBattle");
+        }
+
+        // Row 9 stands first in the list, row 11 after it.
+        static void DestroyTakesTheLowestRow(Game game, string view)
+        {
             Load("0 3 9 50\n0 5 11 50\n0 7 11 50");
-            game.Run("click UILoopBattle/BottomPlane/BG/BottomProp/Prop/Destroy");
-            Assert.Equal(new[] { ".", "50", "50" }, new[] { Cell(Board(game), 3, 9), Cell(Board(game), 5, 11), Cell(Board(game), 7, 11) });
+            game.Run("click " + view + "/BottomPlane/BG/BottomProp/Prop/Destroy");
+            var board = Board(game);
+            Assert.Equal(new[] { ".", "50", "50" }, new[] { Cell(board, 3, 9), Cell(board, 5, 11), Cell(board, 7, 11) });
         }
 
         [Fact]
@@ -199,7 +204,8 @@ namespace BrickGame.Tests
             Load("0 3 9 5\n0 7 9 5\n1 5 9 5");
             UnityEngine.Random.InitState(4);
             game.Run(Stop, "click UISetting/BtnReStart", Sure, "seconds 1.2");
-            Assert.Equal(new[] { "5d", "5d", "5t" }, new[] { 3, 7, 5 }.Select(x => Cell(game.Board(), x, 9)));
+            var marked = game.Board();   // with the diamond marks
+            Assert.Equal(new[] { "5d", "5d", "5t" }, new[] { 3, 7, 5 }.Select(x => Cell(marked, x, 9)));
 
             game.Run("press 2.5 4", "move 3 6", "release", "seconds 1");
             Assert.Contains("dialog/BG/Title=Back to menu?", game.Run(Stop, "click UISetting/BtnGoHome", "show"));
