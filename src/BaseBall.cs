@@ -88,7 +88,7 @@ public class BaseBall : MonoBehaviour
         this.totalCollider = mcollider;
         // Spreads the ray start points over the collider's horizontal half-size. For example, a
         // half-size of 0.09 with 10 rays gives a spacing of 0.01.
-        DistanceBetweenRays = mcollider.bounds.extents.x / (float)(this.NumOfRays - 1);
+        DistanceBetweenRays = mcollider.bounds.extents.x / (this.NumOfRays - 1);
         this.DefineColor = this.sprite.color;   //初始的颜色
         this.hightColor = new Color(255/255f,216/255f,220/255f,255/255f);
 
@@ -163,10 +163,10 @@ public class BaseBall : MonoBehaviour
             }
             else {
 
-                Vector2 boolPos = transform.position;
+                Vector2 ballPos = transform.position;
                 // Once the ball reaches the floor, it eases toward the drop point at height 0.75.
                 // BallNum drops only when the position lands exactly on that point.
-                if (boolPos != new Vector2(mGameData.dropPoint.x, 0.75f))
+                if (ballPos != new Vector2(mGameData.dropPoint.x, 0.75f))
                 {
                     transform.position = Vector3.Lerp(transform.position, new Vector2(mGameData.dropPoint.x, 0.75f), Time.deltaTime * 20);   //降落速度
                     if (transform.position == new Vector3(mGameData.dropPoint.x,0.75f,0)) {
@@ -231,9 +231,9 @@ public class BaseBall : MonoBehaviour
                     }
                     else {
                         //射线方向
-                        Vector2 normalVec2 = hit.point - new Vector2(Origin.x, Origin.y);
+                        Vector2 rayVec2 = hit.point - new Vector2(Origin.x, Origin.y);
                         //反射方向
-                        Vector2 re = Vector2.Reflect(normalVec2, hit.normal);
+                        Vector2 re = Vector2.Reflect(rayVec2, hit.normal);
                         //反射所需角度
                         Vector3 rotationAngle = Quaternion.FromToRotation(Vector3.up, re.normalized).eulerAngles;
                         //设置反射角度
@@ -267,9 +267,9 @@ public class BaseBall : MonoBehaviour
                 }
                 else {
                     //射线方向
-                    Vector2 normalVec2 = hit.point - new Vector2(Origin.x, Origin.y);
+                    Vector2 rayVec2 = hit.point - new Vector2(Origin.x, Origin.y);
                     //反射方向
-                    Vector2 re = Vector2.Reflect(normalVec2, hit.normal);
+                    Vector2 re = Vector2.Reflect(rayVec2, hit.normal);
                     //反射所需角度
                     Vector3 rotationAngle = Quaternion.FromToRotation(Vector3.up, re.normalized).eulerAngles;
                     //设置反射角度
