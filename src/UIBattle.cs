@@ -110,7 +110,6 @@ public class UIBattle : BaseView
 
     public bool isFirst;
 
-    [HideInInspector]
     void Start()
     {
         //获取物体
@@ -214,7 +213,7 @@ public class UIBattle : BaseView
     }
     public void ShowStarScroll()
     {
-        battleScoreSlider.value = (float)mGameData.CurrentScore/ (float)mGameData.threeStar;
+        battleScoreSlider.value = (float)mGameData.CurrentScore / mGameData.threeStar;
     }
     public void ReStarScroll()
     {
@@ -225,15 +224,15 @@ public class UIBattle : BaseView
             switch (i)
             {
                 case 0:
-                    stars[i].transform.parent.GetComponent<RectTransform>().anchoredPosition = new Vector2((float)(mGameData.oneStar) / (float)mGameData.threeStar * 440, -136);
+                    stars[i].transform.parent.GetComponent<RectTransform>().anchoredPosition = new Vector2((float)mGameData.oneStar / mGameData.threeStar * 440, -136);
                   
                     break;
                 case 1:
-                    stars[i].transform.parent.GetComponent<RectTransform>().anchoredPosition = new Vector2((float)(mGameData.twoStar) / (float)mGameData.threeStar * 480, -136);
+                    stars[i].transform.parent.GetComponent<RectTransform>().anchoredPosition = new Vector2((float)mGameData.twoStar / mGameData.threeStar * 480, -136);
                    
                     break;
                 case 2:
-                    stars[i].transform.parent.GetComponent<RectTransform>().anchoredPosition = new Vector2((float)(mGameData.threeStar) / (float)mGameData.threeStar * 485, -136);
+                    stars[i].transform.parent.GetComponent<RectTransform>().anchoredPosition = new Vector2((float)mGameData.threeStar / mGameData.threeStar * 485, -136);
                     break;
             }
         }
@@ -309,7 +308,7 @@ public class UIBattle : BaseView
             if (mGameData.currentLevel==1 && mGameData.mGameModel== GameModel.LevelBattle)
             {
                 newPlayerTip.gameObject.SetActive(true);
-                newPlayerTip.transform.localPosition = new Vector3(0, 0, 0);
+                newPlayerTip.transform.localPosition = Vector3.zero;
                 GameController._instance.mapRoot.HidePreview();
                 newPlayerTip.Play("NewPlayerTip");
             }

@@ -141,7 +141,6 @@ public class UIH_Battle : BaseView
     int hour;
     int remainMinute;
     int remainHour;
-    [HideInInspector]
     void Start()
     {
         // Every lookup below is by hierarchy path, so renaming or moving a child in the prefab
@@ -244,15 +243,13 @@ public class UIH_Battle : BaseView
                 ShowOpenedGift();
             }
             
-            // hourPart holds the seconds and secondPart holds the hours; they are joined below as
-            // hours:minutes:seconds.
-            string hourPart = (59 - (int)Timer) <= 9 ? "0" + (59 - (int)Timer) : (59 - (int)Timer).ToString();
+            string secondPart = (59 - (int)Timer) <= 9 ? "0" + (59 - (int)Timer) : (59 - (int)Timer).ToString();
             string minutePart = remainMinute <= 9 ? "0" + remainMinute : remainMinute.ToString();
-            string secondPart = remainHour <= 9 ? "0" + remainHour : remainHour.ToString();
-            timeText.text = secondPart + ":" + minutePart + ":" + hourPart;
+            string hourPart = remainHour <= 9 ? "0" + remainHour : remainHour.ToString();
+            timeText.text = hourPart + ":" + minutePart + ":" + secondPart;
             // The countdown ends at 00:00:00, or when the hour count goes negative after more than
             // 24h in the same day window.
-            if((secondPart.Equals("00")&&minutePart.Equals("00")&&hourPart.Equals("00"))||remainHour <0)
+            if((hourPart.Equals("00")&&minutePart.Equals("00")&&secondPart.Equals("00"))||remainHour <0)
             {
                 mGameData.isAward = false;
                 ShowOpenedGift();
@@ -312,7 +309,7 @@ public class UIH_Battle : BaseView
     {
         // Fraction of the three-star score. Example: 3000 of 6000 gives 0.5. battleScoreSlider is
         // only assigned in ShowH_BattleGift, so that method must run first.
-        battleScoreSlider.value = (float)mGameData.CurrentScore / (float)mGameData.threeStar;
+        battleScoreSlider.value = (float)mGameData.CurrentScore / mGameData.threeStar;
     }
     /// <summary>
     /// 显示H_Battle的奖励。
