@@ -68,11 +68,11 @@ public class ShootGun : MonoBehaviour
         Balllist.Clear();
         for (int i = 0; i < initBallNum; i++)
         {
-            GameObject temp = Instantiate(BallPerfabs, transform.position, Quaternion.identity);
-            temp.transform.parent = balllistTran;
-            temp.transform.localPosition = Vector3.zero;
-            temp.transform.localScale = Vector3.one * 0.8f;
-            Balllist.Add(temp.GetComponent<BaseBall>());
+            GameObject ball = Instantiate(BallPerfabs, transform.position, Quaternion.identity);
+            ball.transform.parent = balllistTran;
+            ball.transform.localPosition = Vector3.zero;
+            ball.transform.localScale = Vector3.one * 0.8f;
+            Balllist.Add(ball.GetComponent<BaseBall>());
         }
         canPlusSpeed = false;
         timer = 8;
@@ -81,7 +81,7 @@ public class ShootGun : MonoBehaviour
         isShooting = false;
         isUpPress = false;
         // Resets the shared firing index, so a new level does not resume a half-sent stream.
-        i = 0;
+        shootIndex = 0;
         mGameData.dropPoint = mGameData.Origin;
         // The list must not be empty here. In C_Battle the starting count is 1.
         Origin = Balllist[0].transform.position;
@@ -94,13 +94,13 @@ public class ShootGun : MonoBehaviour
 
     public void AddBall()
     {
-        GameObject t = Instantiate(BallPerfabs, mGameData.dropPoint, Quaternion.identity);
-        t.transform.parent = balllistTran;
+        GameObject ball = Instantiate(BallPerfabs, mGameData.dropPoint, Quaternion.identity);
+        ball.transform.parent = balllistTran;
         // The ball is placed at the first ball's position, so the drop point passed to Instantiate
         // only applies for that one call.
-        t.transform.position = Balllist[0].transform.position;
-        t.transform.localScale = Vector3.one * 0.8f;
-        BaseBall addball = t.GetComponent<BaseBall>();
+        ball.transform.position = Balllist[0].transform.position;
+        ball.transform.localScale = Vector3.one * 0.8f;
+        BaseBall addball = ball.GetComponent<BaseBall>();
         addball.StopMoving();
         addball.SetMove2placement(false);
         Balllist.Add(addball);
@@ -110,8 +110,8 @@ public class ShootGun : MonoBehaviour
         // Only touches the first initBallNum balls, so balls added later are not stopped here.
         for (int i = 0; i < initBallNum; i++)
         {
-            BaseBall temp = Balllist[i].GetComponent<BaseBall>();
-            temp.StopMoving();
+            BaseBall ball = Balllist[i].GetComponent<BaseBall>();
+            ball.StopMoving();
             isShooting = true;
         }
     }
@@ -169,9 +169,9 @@ public class ShootGun : MonoBehaviour
                     lineRenderer.SetPosition(1, hitpoint);
                     // Mirrors the incoming direction about the surface normal. Both are unit
                     // length, so the third point sits one world unit past the hit.
-                    Vector2 v44 = Vector2.Reflect(ray.direction, hit.normal);
-                    lineRenderer.SetPosition(2, v44 + hitpoint);
-                    Debug.DrawRay(hitpoint, v44, Color.yellow);
+                    Vector2 reflectDirection = Vector2.Reflect(ray.direction, hit.normal);
+                    lineRenderer.SetPosition(2, reflectDirection + hitpoint);
+                    Debug.DrawRay(hitpoint, reflectDirection, Color.yellow);
                 }
             }
         }
@@ -181,9 +181,9 @@ public class ShootGun : MonoBehaviour
             isUpPress = false;
             for (int i = 0; i < Balllist.Count; i++)
             {
-                BaseBall temp = Balllist[i];
-                temp.StopMoving();
-                temp.RemoveDoubleBuff();//用完双倍buff;
+                BaseBall ball = Balllist[i];
+                ball.StopMoving();
+                ball.RemoveDoubleBuff();//用完双倍buff;
             }
             if (mGameData.mGameModel == GameModel.LevelBattle)
             {
@@ -207,7 +207,7 @@ public class ShootGun : MonoBehaviour
             Time.timeScale = 1;
             canPlusSpeed = false;
             timer = 8;
-            i = 0;
+            shootIndex = 0;
             for (int i = 0; i < AdditionNum; i++)
             {
                 AddBall();
@@ -241,20 +241,20 @@ public class ShootGun : MonoBehaviour
             // denser when the game is sped up.
             if (!isCollectBall && ballTime > 0.033333335f)
             {
-                BaseBall temp = Balllist[i];
-                temp.ID = i;
-                temp.SetDirectionVec2(DirectionVec2);
-                temp.Moving();
-                temp.SetMove2placement(false);
+                BaseBall ball = Balllist[shootIndex];
+                ball.ID = shootIndex;
+                ball.SetDirectionVec2(DirectionVec2);
+                ball.Moving();
+                ball.SetMove2placement(false);
                 ballTime = 0;
-                i++;
+                shootIndex++;
             }
             // Once every ball has been sent, the shared index resets to zero. The next round then
             // starts firing from the first ball again.
-            if (i == Balllist.Count)
+            if (shootIndex == Balllist.Count)
             {
                 isUpPress = false;
-                i = 0;
+                shootIndex = 0;
             }
         }
         if (mGameData.mGameModel == GameModel.LevelBattle || mGameData.mGameModel == GameModel.H_Battle)
@@ -394,7 +394,7 @@ public class ShootGun : MonoBehaviour
     public int times = 2;
     private float time = 0.002f;
 
-    int i;
+    int shootIndex;
 
 
 }
