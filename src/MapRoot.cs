@@ -180,7 +180,7 @@ public class MapRoot : MonoBehaviour
                 if (baseCollider.isSquare && !baseCollider.isDiamond)
                 {
                     _baseColliders[r].mSprite.sprite = diamondSprite;
-                    _baseColliders[r].mSprite.color = new Color(1, 1, 1, 1f);
+                    _baseColliders[r].mSprite.color = Color.white;
                     baseCollider.isDiamond = true;
                     i++;
                 }
@@ -207,12 +207,12 @@ public class MapRoot : MonoBehaviour
         }
         preview = UnityEngine.Object.Instantiate(_tileLevelTran.gameObject, new Vector3(0.8f, 0.5f, 0), Quaternion.identity);
         preview.transform.localScale = Vector3.one * 0.35f;
-        SpriteRenderer[] Renderer1 = preview.GetComponentsInChildren<SpriteRenderer>();
-        for (int i = 0; i < Renderer1.Length; i++)
+        SpriteRenderer[] renderers = preview.GetComponentsInChildren<SpriteRenderer>();
+        for (int i = 0; i < renderers.Length; i++)
         {
             // Sorting order 20 draws the preview above the play field's sprites.
-            Renderer1[i].sortingOrder = 20;
-            Renderer1[i].gameObject.transform.localScale = Vector3.one * 1.1f;
+            renderers[i].sortingOrder = 20;
+            renderers[i].gameObject.transform.localScale = Vector3.one * 1.1f;
         }
 
     }
@@ -834,7 +834,7 @@ public class MapRoot : MonoBehaviour
         {
             for (int j = 1; j < 12; j++)
             {
-                bool b = false;
+                bool isOccupied = false;
                 for (int k = 0; k < _baseColliders.Count; k++)
                 {
                     if (_baseColliders[k].Pos_x == i && _baseColliders[k].Pos_y == j)
@@ -845,10 +845,10 @@ public class MapRoot : MonoBehaviour
                             continue;
                         }
 
-                        b = true;
+                        isOccupied = true;
                     }
                 }
-                if (!b)
+                if (!isOccupied)
                 {
                     v2Pos.Add(new Vector2(i, j));
                 }
@@ -866,17 +866,17 @@ public class MapRoot : MonoBehaviour
     {
         if (v2Pos.Count <= 0)
             return;
-        int t = UnityEngine.Random.Range(0, v2Pos.Count);// 障碍物随机出现的位置
+        int posIndex = UnityEngine.Random.Range(0, v2Pos.Count);// 障碍物随机出现的位置
         // The int range yields 0 or 1, so barColliders needs at least two entries.
-        int t1 = UnityEngine.Random.Range(0, 2);         // 随机出现 种类
+        int barIndex = UnityEngine.Random.Range(0, 2);         // 随机出现 种类
 
-        GameObject g = GameObject.Instantiate(barColliders[t1], Vector3.zero, Quaternion.identity);
+        GameObject g = GameObject.Instantiate(barColliders[barIndex], Vector3.zero, Quaternion.identity);
         g.transform.SetParent(_tileLevelTran, true);
-        g.transform.localPosition = v2Pos[t];
+        g.transform.localPosition = v2Pos[posIndex];
         g.transform.localScale = Vector3.one * 0.5f;
 
         // Each used cell is removed, so the three obstacles never overlap.
-        v2Pos.RemoveAt(t);
+        v2Pos.RemoveAt(posIndex);
         _tempPropBaseList.Add(g);
     }
 
@@ -939,8 +939,7 @@ public class MapRoot : MonoBehaviour
         // Five fixed blocks in row 0 from the given x: x 0 covers columns 0–4 and x 6 covers 6–10.
         for (int i = 0; i < 5; i++)
         {
-            GameObject g;
-            g = GameObject.Instantiate(fixationObj, this.gameObject.transform.position, Quaternion.identity) as GameObject;
+            GameObject g = GameObject.Instantiate(fixationObj, this.gameObject.transform.position, Quaternion.identity);
             g.transform.parent = _tileLevelTran;
             g.transform.localPosition = new Vector2(i + x, 0);
             g.transform.localScale = Vector3.one * 0.75f;
@@ -1057,22 +1056,22 @@ public class MapRoot : MonoBehaviour
                         // maxNum is the durability table's total weight, so a roll at or below
                         // the 高耐久 weight gives high durability and any higher roll normal.
                         int ran1 = UnityEngine.Random.Range(0, maxNum);
-                        int x = 0;
+                        int durability = 0;
                         if (ran1 <= mGameData.loopDurabilityDic["高耐久"])
                         {
                             // Durability grows with the round counter. In round 10, the
                             // high-durability branch gives 13 to 19 and the normal branch gives 7
                             // to 11 after truncation.
-                            x = (int)(CurrenNum * UnityEngine.Random.Range(1.3f, 2f));
+                            durability = (int)(CurrenNum * UnityEngine.Random.Range(1.3f, 2f));
 
                         }
                         else
                         {
-                            x = (int)(CurrenNum * UnityEngine.Random.Range(0.7f, 1.2f));
+                            durability = (int)(CurrenNum * UnityEngine.Random.Range(0.7f, 1.2f));
                         }
                         //设置砖块耐久
                         GameObject g = UnityEngine.Object.Instantiate(_tiles[j - 1].gameObject, new Vector3(i, 12), _tiles[j - 1].transform.rotation);
-                        g.GetComponent<ChunkCollider>().initChunk(x);
+                        g.GetComponent<ChunkCollider>().initChunk(durability);
                         g.name = _tiles[j - 1].name;
                         g.transform.SetParent(parent, false);
                         BaseCollider tcolldier = g.GetComponent<BaseCollider>();
