@@ -18,7 +18,7 @@ public class ChunkCollider : BaseCollider
             mScore = value;
         }
     }
-    int score = 10;
+    int scoreStep = 10;
     public int TotalScore;
     TextMesh uiText = null;
     public TextMesh UIText
@@ -121,8 +121,7 @@ public class ChunkCollider : BaseCollider
         B = 207f;
         // The hue goes down by 5 for every 10 points and is kept between 277 and 353. For example,
         // a score of 35 gives 352 - 15 = 337.
-        int temp = Score / 10;
-        H = 352 - 5 * temp;
+        H = 352 - 5 * (Score / 10);
         H = Mathf.Clamp(H, 277, 353);
         totalColor = new HSBColor(H / 359f, S / 255f, B / 255f).ToColor();
         mSprite.color = totalColor;
@@ -136,7 +135,7 @@ public class ChunkCollider : BaseCollider
     {
         if (isDiamond)
         {
-            totalColor = new Color(255 / 255f, 255 / 255f, 255 / 255f, 255 / 255f);
+            totalColor = Color.white;
         }
         if (DesScore >= 10 && !isDiamond)
         {
@@ -182,7 +181,7 @@ public class ChunkCollider : BaseCollider
             isDestory = true;
             // gainScore only grows, so each destroyed block adds 10 more than the one before. That
             // growing total is added to CurrentScore, and the floating label shows it.
-            mGameData.gainScore += score;
+            mGameData.gainScore += scoreStep;
             mGameData.CurrentScore += mGameData.gainScore;
             scoreText.transform.localPosition = Vector3.zero;
             scoreText.text = mGameData.gainScore.ToString();

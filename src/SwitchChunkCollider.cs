@@ -6,7 +6,7 @@ public class SwitchChunkCollider : ChunkCollider
     private bool totalClosed;
 
     Animator animator;
-    SpriteRenderer sp1;
+    SpriteRenderer lSprite;
     /// <summary>
     /// squareType must be set before base.Awake, so the base class skips the Normal color setup.
     /// </summary>
@@ -14,7 +14,7 @@ public class SwitchChunkCollider : ChunkCollider
     {
         squareType = ColliderSquareType.Switch;
         base.Awake();
-        sp1 = mSprite.transform.Find("lSprite").GetComponent<SpriteRenderer>();
+        lSprite = mSprite.transform.Find("lSprite").GetComponent<SpriteRenderer>();
         animator = mSprite.GetComponent<Animator>();
         // The starting open or closed state is saved so ResetChunk can restore it.
         this.totalClosed = isClosed;
@@ -63,7 +63,7 @@ public class SwitchChunkCollider : ChunkCollider
         base.ResetChunk();
         this.isClosed = totalClosed;
         this.CloseAction();
-        this.sp1.enabled = true;
+        this.lSprite.enabled = true;
     }
 
     public override void OnRaycast(int atk)
@@ -72,7 +72,7 @@ public class SwitchChunkCollider : ChunkCollider
         if (atk == 9999)
         {
             base.OnRaycast(atk);
-            sp1.enabled = false;
+            lSprite.enabled = false;
         }
         //若当前处于开启状态则不继续执行
         if (isClosed)
@@ -82,7 +82,7 @@ public class SwitchChunkCollider : ChunkCollider
         base.OnRaycast(atk);
         if (Score <= 0)
         {
-            sp1.enabled = false;
+            lSprite.enabled = false;
         }
     }
 
@@ -90,12 +90,12 @@ public class SwitchChunkCollider : ChunkCollider
     public override void HideThisCollider()
     {
         base.HideThisCollider();
-        sp1.enabled = false;
+        lSprite.enabled = false;
     }
 
     public override void ShowThisCollider()
     {
         base.ShowThisCollider();
-        sp1.enabled = true;
+        lSprite.enabled = true;
     }
 }
