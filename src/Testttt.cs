@@ -20,15 +20,15 @@ public class Testttt : MonoBehaviour
 
     private void OnGUI()
     {
-        float AdotBX = Vector3.Dot(a, b); //点积：等于向量a和向量b模的积与二者夹角的余弦的积
+        float aDotB = Vector3.Dot(a, b); //点积：等于向量a和向量b模的积与二者夹角的余弦的积
         // Converts radians to degrees. For example, a = up and b = (1,1,0) gives 45.
-        float num = Mathf.Acos(Vector3.Dot(a.normalized,b.normalized)) * (180 / Mathf.PI);
+        float angle = Mathf.Acos(Vector3.Dot(a.normalized,b.normalized)) * (180 / Mathf.PI);
 
         GUIStyle style = new GUIStyle();
         style.fontSize = 40;
 
-        GUILayout.Label("向量a，b的点积为：" + AdotBX, style);
-        GUILayout.Label("向量a，b的夹角为：" + num, style);
+        GUILayout.Label("向量a，b的点积为：" + aDotB, style);
+        GUILayout.Label("向量a，b的夹角为：" + angle, style);
     }
     //a.b=|a|*|b|cosα
     }

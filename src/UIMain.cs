@@ -166,7 +166,7 @@ public class UIMain : BaseView {
         {
             // Maps the index linearly from 1 down to 0. For example, with 60 levels and CurIndex
             // 30 the value is 1 - 17 / 34 = 0.5.
-            scorBar.value = 1 - ((CurIndex - 13) * 1) / ((TotalIndex - 26) * 1.0f);
+            scorBar.value = 1 - (CurIndex - 13) / ((TotalIndex - 26) * 1.0f);
         }
     }
 
@@ -229,18 +229,18 @@ public class UIMain : BaseView {
         string data = GameController._instance.mapRoot.levelBuilder.GetH_BallData("Map_" + RandomKey);
         GameController._instance.mapRoot.levelBuilder.LoadLevelUsingStr(data);
         GameController._instance.mapRoot.OnBattle();
-        string data2 = GameController._instance.mapRoot.levelBuilder.GetH_BattleGiftData("Map_" + RandomKey);
-        JsonObject jd2 = SimpleJson.SimpleJson.DeserializeObject(data2) as JsonObject;
+        string battlestr = GameController._instance.mapRoot.levelBuilder.GetH_BattleGiftData("Map_" + RandomKey);
+        JsonObject mbattleData = SimpleJson.SimpleJson.DeserializeObject(battlestr) as JsonObject;
         // If any star threshold is blank, the map is still loaded but the previous oneStar,
         // twoStar and threeStar values stay in mGameData.
-        if (jd2.GetString("OneStart").Equals(string.Empty) || jd2.GetString("TwoStart").Equals(string.Empty) || jd2.GetString("ThreeStart").Equals(string.Empty))
+        if (mbattleData.GetString("OneStart").Equals(string.Empty) || mbattleData.GetString("TwoStart").Equals(string.Empty) || mbattleData.GetString("ThreeStart").Equals(string.Empty))
         {
             Debug.LogError("关卡编辑器没有 记录星级信息");
             return;
         }
-        mGameData.oneStar = int.Parse(jd2.GetString("OneStart"));
-        mGameData.twoStar = int.Parse(jd2.GetString("TwoStart"));
-        mGameData.threeStar = int.Parse(jd2.GetString("ThreeStart"));
+        mGameData.oneStar = int.Parse(mbattleData.GetString("OneStart"));
+        mGameData.twoStar = int.Parse(mbattleData.GetString("TwoStart"));
+        mGameData.threeStar = int.Parse(mbattleData.GetString("ThreeStart"));
     }
 
     /// <summary>
@@ -498,22 +498,21 @@ public class UIMain : BaseView {
         SoundManager.Instance.PlaySoundAudio("Click");
         // Captures the day counter before the ad plays. The callback reads it later, after a plain
         // sign-in may already have changed the counter.
-        int temp = 0;
-        temp = mGameData.CurrentSignInTimes;
+        int signInTimes = mGameData.CurrentSignInTimes;
         AdShow.ShowAd(()=>{
-            // If the player has already signed in this session, the counter was advanced, so temp
-            // - 1 is the day just claimed and the ad adds one extra copy (index 1). Otherwise the
-            // ad claims today at double reward (index 2) and also advances the day.
+            // If the player has already signed in this session, the counter was advanced, so
+            // signInTimes - 1 is the day just claimed and the ad adds one extra copy (multiple 1).
+            // Otherwise the ad claims today at double reward (multiple 2) and also advances the day.
             if (isSign)
             {
-                // When the counter was wrapped from 7 to 1, temp - 1 is 0, so this pays the day-1
-                // reward, the same one the claim after day 7 paid.
-                CheckVedio(temp - 1, 1);
+                // When the counter was wrapped from 7 to 1, signInTimes - 1 is 0, so this pays the
+                // day-1 reward, the same one the claim after day 7 paid.
+                CheckVedio(signInTimes - 1, 1);
                 SignVedioButton.interactable = false;
             }
             else
             {
-                CheckVedio(temp, 2);
+                CheckVedio(signInTimes, 2);
                 CheckButton.interactable = false;
                 SignVedioButton.interactable = false;
             }
@@ -526,42 +525,42 @@ public class UIMain : BaseView {
     /// <summary>
     /// 根据当前情况判断领取时间 获取的奖励
     /// </summary>
-    /// <param name="temp"></param>
-    /// <param name="index"></param>
-    void CheckVedio(int temp, int index)
+    /// <param name="signInTimes"></param>
+    /// <param name="multiple"></param>
+    void CheckVedio(int signInTimes, int multiple)
     {
-        // index multiplies every amount in the reward table. For example, day 4 with index 2 gives
-        // 500 gems.
-        switch (temp % 7)
+        // multiple multiplies every amount in the reward table. For example, day 4 with multiple 2
+        // gives 500 gems.
+        switch (signInTimes % 7)
         {
-            case 0: mGameData.CurrentGems += 50 * index;
-                OnInOneSingTips(1, ItemSprite[0], 50 * index);
+            case 0: mGameData.CurrentGems += 50 * multiple;
+                OnInOneSingTips(1, ItemSprite[0], 50 * multiple);
                 break;
-            case 1: DataManager.AddPropNum(0, index);
-                OnInOneSingTips(1, ItemSprite[1], index);
+            case 1: DataManager.AddPropNum(0, multiple);
+                OnInOneSingTips(1, ItemSprite[1], multiple);
                 break;
-            case 2: DataManager.AddPropNum(3, 2 * index);
-                OnInOneSingTips(1, ItemSprite[4], 2 * index);
+            case 2: DataManager.AddPropNum(3, 2 * multiple);
+                OnInOneSingTips(1, ItemSprite[4], 2 * multiple);
                 break;
-            case 3: mGameData.CurrentGems += 250 * index;
-                OnInOneSingTips(1, ItemSprite[0], 250 * index);
+            case 3: mGameData.CurrentGems += 250 * multiple;
+                OnInOneSingTips(1, ItemSprite[0], 250 * multiple);
                 break;
-            case 4: DataManager.AddPropNum(1, 3 * index);
-                OnInOneSingTips(1, ItemSprite[3], 3 * index);
+            case 4: DataManager.AddPropNum(1, 3 * multiple);
+                OnInOneSingTips(1, ItemSprite[3], 3 * multiple);
                 break;
-            case 5: mGameData.CurrentGems += 350 * index;
-                OnInOneSingTips(1, ItemSprite[0], 350 * index);
+            case 5: mGameData.CurrentGems += 350 * multiple;
+                OnInOneSingTips(1, ItemSprite[0], 350 * multiple);
                 break;
-            case 6: mGameData.CurrentGems += 400 * index;
-                DataManager.AddPropNum(0, index);
-                DataManager.AddPropNum(2, index);
-                OnInThreeSingTips(3, ItemSprite[0], ItemSprite[1], ItemSprite[2], 400 * index, index, index);
+            case 6: mGameData.CurrentGems += 400 * multiple;
+                DataManager.AddPropNum(0, multiple);
+                DataManager.AddPropNum(2, multiple);
+                OnInThreeSingTips(3, ItemSprite[0], ItemSprite[1], ItemSprite[2], 400 * multiple, multiple, multiple);
                 break;
         }
         UpdateTotalStar();
         // Only the double claim counts as today's sign-in. The single bonus leaves the date and
         // the counter unchanged.
-        if (index == 2)
+        if (multiple == 2)
         {
             isSign = true;
             mGameData.SignInTimer = DateTime.Now.ToString("yyyyMMdd");

@@ -185,12 +185,12 @@ public class UISettlement : BaseView
 		str = GameController._instance.mapRoot.levelBuilder.GetLevelData("level" + mGameData.currentLevel);
 		GameController._instance.mapRoot.levelBuilder.LoadLevelUsingStr(str);
 		GameController._instance.mapRoot.GoLevelHome();
-		string shareData = GameController._instance.mapRoot.levelBuilder.GetBattleData("level" + mGameData.currentLevel);
-		SimpleJson.JsonObject userNode = SimpleJson.SimpleJson.DeserializeObject(shareData) as SimpleJson.JsonObject;
+		string battlestr = GameController._instance.mapRoot.levelBuilder.GetBattleData("level" + mGameData.currentLevel);
+		SimpleJson.JsonObject mbattleData = SimpleJson.SimpleJson.DeserializeObject(battlestr) as SimpleJson.JsonObject;
 		// All three thresholds must be present; otherwise loading stops here and the preview,
 		// diamonds, score reset, panel hide and start event below are skipped.
-		if (userNode.GetString("OneStart").Equals(string.Empty) || userNode.GetString("TwoStart").Equals(string.Empty) ||
-		    userNode.GetString("ThreeStart").Equals(string.Empty))
+		if (mbattleData.GetString("OneStart").Equals(string.Empty) || mbattleData.GetString("TwoStart").Equals(string.Empty) ||
+		    mbattleData.GetString("ThreeStart").Equals(string.Empty))
 		{
 			Debug.LogError("关卡编辑器没有 记录星级信息");
 			return;
@@ -199,9 +199,9 @@ public class UISettlement : BaseView
 		{
 			// int.Parse throws on non-numeric text, and the throw would skip the rest of this
 			// method.
-			mGameData.oneStar = int.Parse(userNode.GetString("OneStart"));
-			mGameData.twoStar = int.Parse(userNode.GetString("TwoStart"));
-			mGameData.threeStar = int.Parse(userNode.GetString("ThreeStart"));
+			mGameData.oneStar = int.Parse(mbattleData.GetString("OneStart"));
+			mGameData.twoStar = int.Parse(mbattleData.GetString("TwoStart"));
+			mGameData.threeStar = int.Parse(mbattleData.GetString("ThreeStart"));
 		}
 		PanelManager.instance.uiBattle.ShowPreview();
 		GameController._instance.mapRoot.OnBattle();  

@@ -304,15 +304,15 @@ public class UIShopPanel : BaseView
 
     private void initPurchaserlistener(int ID)
     {
-        GameController._instance.purchaser.DoIapPurchase(ID, (index) =>
+        GameController._instance.purchaser.DoIapPurchase(ID, (result) =>
         {
             // Rewards are granted only when the callback reports 1; 0 or any other value grants
             // nothing.
-            if (index == 0)
+            if (result == 0)
             {
 
             }
-            else if (index == 1)
+            else if (result == 1)
             {
                 SwitchPurchaser(ID);
             }

@@ -47,19 +47,19 @@ public class levelItem : MonoBehaviour
 
     }
     /// <summary>
-    /// id is the star count from 0 to 3. For ids 1 and 2, stars needs at least three entries; other
+    /// starCount runs from 0 to 3. For 1 and 2 stars, stars needs at least three entries; other
     /// values leave the stars unchanged.
     /// </summary>
-    public void OnInit(int id)
+    public void OnInit(int starCount)
     {
-        if (id == 0)
+        if (starCount == 0)
         {
             for (int i = 0; i < stars.Length; i++)
             {
                 stars[i].SetActive(false);
             }
         }
-        else if (id == 1)
+        else if (starCount == 1)
         {
             for (int i = 0; i < stars.Length; i++)
             {
@@ -67,7 +67,7 @@ public class levelItem : MonoBehaviour
                 stars[0].SetActive(true);
             }
         }
-        else if (id == 2)
+        else if (starCount == 2)
         {
             for (int i = 0; i < stars.Length; i++)
             {
@@ -75,7 +75,7 @@ public class levelItem : MonoBehaviour
                 stars[2].SetActive(false);
             }
         }
-        else if (id == 3)
+        else if (starCount == 3)
         {
             for (int i = 0; i < stars.Length; i++)
             {
@@ -97,7 +97,7 @@ public class levelItem : MonoBehaviour
     public bool IsUnLock()
     {
         // True only after OpenLock, because unlock state is read from which child is active.
-        return unLockObj.activeSelf ? true : false;
+        return unLockObj.activeSelf;
     }
 
     private void OnLevelButtonClick()
