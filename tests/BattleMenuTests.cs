@@ -8,7 +8,7 @@ using Xunit;
 
 namespace BrickGame.Tests
 {
-    // Issue 6 jobs 4 (power-ups), 6 (pause), 7 (reborn), 8 (success panel) and the rules under them.
+    // Power-ups, the pause menu, the reborn offer and the success panel, and the rules under them.
     public class BattleMenuTests
     {
         const string Prop = "click UIBattle/BottomPlane/BG/BottomProp/Prop/";

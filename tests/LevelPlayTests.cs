@@ -9,7 +9,7 @@ using Xunit;
 
 namespace BrickGame.Tests
 {
-    /// <summary>Issue 6 jobs 1 (start), 2 (level play), 3 (special tiles), 5 (recall) and the rules they rest on.</summary>
+    /// <summary>The start, level play, the special tiles and the recall, and the rules they rest on.</summary>
     public class LevelPlayTests
     {
         const string Tile = "click UIMain/CenterContent/Scroll View/Viewport/Content/LevelItems(Clone)#";

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace BrickGame.Tests
 {
-    /// <summary>Challenge mode, endless mode and the daily sign-in (issue 6 jobs 9-11, issue 4), and the rules they rest on.</summary>
+    /// <summary>Challenge mode, endless mode and the daily sign-in, and the rules they rest on.</summary>
     public class ModeTests
     {
         const string SignIn = "click UIMain/SignInPlane/BG/SignInButton", Video = "click UIMain/SignInPlane/BG/VedioButton";

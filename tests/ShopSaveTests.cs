@@ -8,7 +8,7 @@ using Xunit;
 
 namespace BrickGame.Tests
 {
-    /// <summary>Issue 6 jobs 12 (shop), 13 (settings), 14 (vector readout), 15 (saving), and the rules under them.</summary>
+    /// <summary>The shop, the settings panel, the vector readout and saving, and the rules under them.</summary>
     public class ShopSaveTests
     {
         const string Gen = "UIShopPanel/BG/Gen/Scroll/ViewPort/Grid/";
