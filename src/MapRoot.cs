@@ -868,7 +868,7 @@ public class MapRoot : MonoBehaviour
             return;
         int posIndex = UnityEngine.Random.Range(0, v2Pos.Count);// 障碍物随机出现的位置
         // The int range yields 0 or 1, so barColliders needs at least two entries.
-        int barIndex = UnityEngine.Random.Range(0, 2);         // 随机出现 种类
+        int barIndex = UnityEngine.Random.Range(0, 2);          // 随机出现 种类
 
         GameObject g = GameObject.Instantiate(barColliders[barIndex], Vector3.zero, Quaternion.identity);
         g.transform.SetParent(_tileLevelTran, true);
